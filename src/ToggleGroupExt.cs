@@ -1,0 +1,62 @@
+using UnityEngine;
+using System;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(ToggleGroup))]
+public class ToggleGroupExt : MonoBehaviour
+{
+    public delegate void ToggleCheckChanged(Toggle toggle, int toggleIdx);
+    public ToggleCheckChanged onToggleChecked;
+    public ToggleCheckChanged onToggleUnchecked;
+
+    private Toggle[] toggles;
+    
+    void OnEnable()
+    {
+        if (toggles == null)
+        {
+            toggles = GetComponentsInChildren<Toggle>();
+        }
+
+        Array.ForEach(toggles, delegate(Toggle toggle) {
+            toggle.onValueChanged.AddListener(ToggleCheckedListener);
+        });
+    }
+
+    void ToggleCheckedListener(bool isOn)
+    {
+        int changedIdx = Array.FindIndex(toggles, delegate (Toggle match)
+            { 
+                return match.isOn;
+            }
+        );
+        
+        if (changedIdx > -1)
+        {
+            if (isOn && onToggleChecked != null)
+            {
+                onToggleChecked(toggles[changedIdx], changedIdx);
+            }
+            else if (!isOn && onToggleUnchecked != null)
+            {
+                onToggleUnchecked(toggles[changedIdx], changedIdx);
+            }
+        }
+    }
+
+    void OnDisable()
+    {
+        Array.ForEach(toggles, delegate (Toggle toggle) {
+            toggle.onValueChanged.RemoveListener(ToggleCheckedListener);
+        });
+    }
+
+    /// <summary>
+    /// Checks the toggle at the specified index.
+    /// </summary>
+    /// <param name="toggleIdx">Toggle index.</param>
+    public void CheckToggle(int toggleIdx)
+    {
+        toggles[toggleIdx].isOn = true;
+    }
+}

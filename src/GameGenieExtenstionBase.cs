@@ -15,4 +15,5 @@ public abstract class GameGenieExtenstionBase : MonoBehaviour
 
     abstract public bool Activate();
     private float lastActivateTime;
+    void Update() { if (Input.GetKeyDown(key)) Activate(); }
 }

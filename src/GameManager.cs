@@ -22,7 +22,7 @@ public class GameManager : MonoBehaviour
 	
 	public enum GameplayStates
 	{
-		Idle, Menu, Started, Ended
+		Idle, Menu, Started, Ended, Uninitialized
 	}
 
 	public enum EndGameType

@@ -184,6 +184,7 @@ public class RaceyTrackExtension : GameplayExtension
 
 	public override void EndGame (GameManager.EndGameType endType)
 	{
+		float raceTime = gameplayTime;
 		base.EndGame (endType);
 		if (gameplayRoutineRef != null) {
 			StopCoroutine(gameplayRoutineRef);
@@ -201,7 +202,7 @@ public class RaceyTrackExtension : GameplayExtension
 			}
 
 			if (endType == GameManager.EndGameType.Win) {
-				if(gameplayTime < 30f){
+				if(raceTime < 30f){
 					AddMoney(10, false, false);
 					if(onAddedTimeBonus!=null) onAddedTimeBonus.Invoke(10, money);
 				}
@@ -357,6 +358,7 @@ public class RaceyTrackExtension : GameplayExtension
 					globalStats.distanceTravelled +=travelled;
 					lastPlayerPosition = playerTransform.position;
 				}
+				Array.ForEach (achievements, delegate(AchievementBase achievement) { achievement.UpdateRoutine (); });
 			}
 		}
 	}

@@ -15,14 +15,21 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity;
+        Vector3 m_Velocity;
         public Vector3 angularVelocity;
         public float mass = 1f;
         public bool isKinematic;
         public bool useGravity = true;
         bool sleeping;
 
-        public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
+        /// <summary>Setting a velocity wakes the body.</summary>
+        public Vector3 velocity
+        {
+            get { return m_Velocity; }
+            set { m_Velocity = value; if (value != Vector3.zero) sleeping = false; }
+        }
+
+        public void Sleep() { sleeping = true; m_Velocity = angularVelocity = Vector3.zero; }
         public void WakeUp() { sleeping = false; }
         public bool IsSleeping() { return sleeping; }
 

@@ -551,7 +551,7 @@ public static class Scenes
         GameObject respawn = Obj("RespawnZone", t, new Vector3(30f, 0f, 40f));
         Box(respawn, new Vector3(10f, 2f, 40f), true);
         respawn.AddComponent<RespawnPlayerTrigger>().messageId = "Menu.Respawned";
-        GameObject building = Obj("Building", t, new Vector3(0f, 5f, -20f));
+        GameObject building = Obj("Building", t, new Vector3(0f, 5f, 100f));
         Box(building, new Vector3(10f, 10f, 10f));
         Look(building, "Concrete");
 
@@ -580,18 +580,25 @@ public static class Scenes
         levelCanvas.AddComponent<Canvas>();
         Ui("FinishMarker", levelCanvas).AddComponent<Image>().gameObject.AddComponent<Marker3D>().targetTransform = mission.markers[3].transform;
 
-        // to the neighbour chunk: a connector (its own root, so it outlives this chunk) and an exit
-        GameObject connector = new GameObject("Connector" + chunkId);
-        connector.transform.position = new Vector3(0f, 0f, 140f);
-        Box(connector, new Vector3(40f, 6f, 2f), true);
-        ChunkConnector link = connector.AddComponent<ChunkConnector>();
-        link.positiveSide = chunkId;
-        link.negativeSide = neighbour;
-        GameObject exit = Obj("Exit", t, new Vector3(0f, 1f, -60f));
-        Box(exit, new Vector3(40f, 6f, 2f), true);
-        LoadNextScene next = exit.AddComponent<LoadNextScene>();
-        next.sceneIndex = neighbour;
-        next.parentChunk = chunk;
+        // the first map leads on to the second by a connector behind the start (its own root, so it
+        // outlives the chunk it unloads); the second leads back by an exit farther behind
+        if (chunkId == FirstMap)
+        {
+            GameObject connector = new GameObject("Connector");
+            connector.transform.position = new Vector3(0f, 0f, -20f);
+            Box(connector, new Vector3(20f, 6f, 2f), true);
+            ChunkConnector link = connector.AddComponent<ChunkConnector>();
+            link.positiveSide = neighbour;
+            link.negativeSide = chunkId;
+        }
+        else
+        {
+            GameObject exit = Obj("Exit", t, new Vector3(0f, 1f, -80f));
+            Box(exit, new Vector3(20f, 6f, 2f), true);
+            LoadNextScene next = exit.AddComponent<LoadNextScene>();
+            next.sceneIndex = neighbour;
+            next.parentChunk = chunk;
+        }
     }
 
     static NavGraph Road(float x, float step)

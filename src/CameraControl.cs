@@ -5,7 +5,6 @@ public class CameraControl : MonoBehaviour
 {
 	public enum CameraModes
 	{
-		Follow,
 		Overhead
 	}
 
@@ -16,24 +15,21 @@ public class CameraControl : MonoBehaviour
 	}
 
 	public TimeControl timeControl = TimeControl.FrameIndependant;
-
-	public Vector3 overheadOffset = new Vector3(0f, 12f, -4f);
 	public float easeSpeed = 2f;
 
-	private Vector3 followOffset;
-	private CameraModes mode = CameraModes.Follow;
+	private Vector3 overheadOffset;
 	private Vector2 lookOffset;
 	private float distance = 1f;
 
 	void Awake()
 	{
-		// The follow offset is where the scene placed the camera.
-		followOffset = transform.localPosition;
+		// The overhead offset is where the scene placed the camera.
+		overheadOffset = transform.localPosition;
 	}
 
 	public void SwitchMode(CameraModes newMode)
 	{
-		mode = newMode;
+		// Overhead is the only mode.
 	}
 
 	public void SetLookOffset(float x, float y, float distance)
@@ -47,8 +43,7 @@ public class CameraControl : MonoBehaviour
 	{
 		float dt = (timeControl == TimeControl.Normal) ? Time.deltaTime : Time.unscaledDeltaTime;
 
-		Vector3 target = ((mode == CameraModes.Overhead) ? overheadOffset : followOffset) * distance;
-		target += new Vector3(lookOffset.x, lookOffset.y, 0f);
+		Vector3 target = overheadOffset * distance + new Vector3(lookOffset.x, lookOffset.y, 0f);
 
 		transform.localPosition = Vector3.Lerp(transform.localPosition, target, easeSpeed * dt);
 		transform.localRotation = Quaternion.LookRotation(-transform.localPosition);

@@ -21,8 +21,9 @@ public class FollowAI : MonoBehaviour
         Vector3 local = transform.InverseTransformDirection(target.position - transform.position);
         local.y = 0f;
         vehicle.steerInput = Mathf.Clamp(Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg / 45f, -1f, 1f);
-        // Full throttle from 10 m beyond the stop distance, none inside it; less while the target is to the side or behind.
-        vehicle.accelInput = Mathf.Clamp01((local.magnitude - stopDistance) / 10f) * Mathf.Max(local.normalized.z, 0.3f);
+        // Aims at the speed from which the car can still stop at the stop distance; slower while the target is to the side or behind.
+        float stoppable = Mathf.Sqrt(2f * vehicle.acceleration * Mathf.Max(local.magnitude - stopDistance, 0f));
+        vehicle.accelInput = Mathf.Clamp01(stoppable / vehicle.topSpeed) * Mathf.Max(local.normalized.z, 0.3f);
         vehicle.brakeInput = 0f;
     }
 

@@ -135,6 +135,7 @@ public static class Scenes
         preloader.singleBinary = true;
         preloader.progressSlider = Bar(canvas.transform, "PreloaderProgress");
         preloader.progressText = Label(canvas.transform, "PreloaderText");
+        Label(canvas.transform, "PreloaderTitle").text = "Loading";
     }
 
     // ---------- scene 1

@@ -600,8 +600,8 @@ public class RaceyTrackExtension : GameplayExtension
 
 	public void ReturnToMenu(){
 		GameRoot.Loader.loaderOverlay.onShowComplete += ReturnToMenuAfterOverlayShown;
-		GameRoot.Loader.loaderOverlay.Show();
 		Time.timeScale = 0f;
+		GameRoot.Loader.loaderOverlay.Show();
 	}
 
 	void ReplayAfterOverlayShown(MenuPanel panel){

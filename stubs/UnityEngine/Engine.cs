@@ -57,6 +57,10 @@ namespace UnityEngine
         /// <summary>Destroys every object and starts a fresh player with prefs kept in that file.</summary>
         public static void Reset(string prefsPath)
         {
+            // A new player is a new process: the scripts' static events start empty.
+            foreach (Type type in typeof(Engine).Assembly.GetTypes())
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral && !type.ContainsGenericParameters) f.SetValue(null, null);
             foreach (GameObject go in objects.ToArray()) DestroyNow(go);
             objects.Clear();
             behaviours.Clear();

@@ -397,6 +397,7 @@ public class RaceyTrackExtension : GameplayExtension
 
 			if (GameRoot.Player.transform.position.y < -10f) {
 				Wasted ();
+				yield break;
 			}
 
 			if(vehicle.sqrVelMag <= bustedVelocityThresholdSq){
@@ -510,6 +511,11 @@ public class RaceyTrackExtension : GameplayExtension
 		}
 		//spawn next
 		SpawnPlayer ();
+		if (gameplayRoutineRef != null) {
+			//respawned during a race: drive on, and a kill still ends it
+			vehicle.Lock (false);
+			playerDestroyable.onObjectDestroyed += HandlePlayerKilled;
+		}
 		if (onRespawnPlayer != null)
 			onRespawnPlayer ();
 	}

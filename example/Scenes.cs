@@ -641,10 +641,17 @@ public static class Scenes
         prop.AddComponent<Rigidbody>();
         Box(prop, Vector3.one);
         Look(prop, name);
-        ScoringObject scoring = prop.AddComponent<ScoringObject>();
-        scoring.objectType = type;
-        scoring.useTagFilter = true;
+        Score(prop, type, true);
         return prop;
+    }
+
+    /// <summary>Scores when touched by the player's car (tag filtered), or else only when destroyed.</summary>
+    static void Score(GameObject go, string type, bool onTouch)
+    {
+        ScoringObject scoring = go.AddComponent<ScoringObject>();
+        scoring.objectType = type;
+        scoring.useTagFilter = onTouch;
+        scoring.activateOnTouch = onTouch;
     }
 
     static Component TrafficPrefab()
@@ -653,9 +660,7 @@ public static class Scenes
         car.tag = "Vehicle";
         Box(car.gameObject, new Vector3(2f, 1.2f, 4f));
         Look(car.gameObject, "TrafficPaint");
-        ScoringObject scoring = car.gameObject.AddComponent<ScoringObject>();
-        scoring.objectType = "traffic";
-        scoring.useTagFilter = true;
+        Score(car.gameObject, "traffic", true);
         return car;
     }
 
@@ -668,9 +673,7 @@ public static class Scenes
         Look(person.gameObject, "Clothes");
         person.gameObject.AddComponent<DestroyableObject>();
         Hurt(person.gameObject, "Player");
-        ScoringObject scoring = person.gameObject.AddComponent<ScoringObject>();
-        scoring.objectType = "pedestrians";
-        scoring.activateOnTouch = false;
+        Score(person.gameObject, "pedestrians", false);
         return person;
     }
 
@@ -683,9 +686,7 @@ public static class Scenes
         Obj("Motor", cop.transform).AddComponent<Motor>();
         cop.gameObject.AddComponent<DestroyableObject>().hp = 5f;
         Hurt(cop.gameObject, "Player");
-        ScoringObject scoring = cop.gameObject.AddComponent<ScoringObject>();
-        scoring.objectType = "cops";
-        scoring.activateOnTouch = false;
+        Score(cop.gameObject, "cops", false);
         return cop;
     }
 

@@ -7,14 +7,10 @@ namespace Soomla.Store
 {
     public abstract class VirtualItem
     {
-        public string Name;
-        public string Description;
         public string ID;
 
         protected VirtualItem(string name, string description, string itemId)
         {
-            Name = name;
-            Description = description;
             ID = itemId;
         }
 

@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public void Sleep() { sleeping = true; m_Velocity = angularVelocity = Vector3.zero; }
         public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {

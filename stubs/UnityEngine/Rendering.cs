@@ -73,7 +73,7 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh mesh, sharedMesh;
+        public Mesh mesh;
     }
 
     public class Renderer : Component
@@ -186,9 +186,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-        public static int GetQualityLevel() { return level; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
     }
 
     public class ParticleSystem : Component
@@ -217,12 +215,11 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object { }
 
-    /// <summary>Keeps its parameters and the last state played; with no controller it has no states.</summary>
+    /// <summary>Keeps its parameters; with no controller it has no states to play.</summary>
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public int playedState { get; private set; }
 
         public static int StringToHash(string name)
         {
@@ -235,14 +232,12 @@ namespace UnityEngine
         }
 
         public bool HasState(int layerIndex, int stateID) { return runtimeAnimatorController != null; }
-        public void Play(int stateNameHash) { playedState = stateNameHash; }
-        public void Play(string stateName) { Play(StringToHash(stateName)); }
+        public void Play(int stateNameHash) { }
         public bool IsInTransition(int layerIndex) { return false; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
     }
 
     public class AudioClip : Object
@@ -266,7 +261,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
         public bool isPlaying { get; private set; }
 
         public void Play()

@@ -13,19 +13,16 @@ namespace UnityEngine
         static bool s_InFixed;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = Engine.FrameTime;
-        public static int frameCount { get; private set; }
 
         internal static void Reset()
         {
             s_Time = s_FixedTime = s_Real = s_Delta = 0;
             s_InFixed = false;
             timeScale = 1f;
-            frameCount = 0;
         }
 
         internal static void BeginFrame()
         {
-            frameCount++;
             s_Real += Engine.FrameTime;
             s_Delta = Engine.FrameTime * timeScale;
             s_Time += s_Delta;
@@ -58,39 +55,24 @@ namespace UnityEngine
         RightShift, LeftShift, RightControl, LeftControl
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public TouchPhase phase;
     }
 
-    /// <summary>Input as the host sets it: held keys, keys down for one frame, the mouse and touches.</summary>
+    /// <summary>Input as the host sets it: held keys and keys down for one frame. The host has no
+    /// mouse or touch screen, so the mouse stays still and unpressed and there are no touches.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-        static readonly bool[] buttons = new bool[3], buttonsDown = new bool[3];
-        static Vector3 mouse, mouseDelta;
-        static Touch[] s_Touches = new Touch[0];
 
         internal static void Reset()
         {
             held.Clear();
             down.Clear();
-            Array.Clear(buttons, 0, 3);
-            Array.Clear(buttonsDown, 0, 3);
-            mouse = mouseDelta = Vector3.zero;
-            s_Touches = new Touch[0];
         }
 
-        internal static void EndFrame()
-        {
-            down.Clear();
-            Array.Clear(buttonsDown, 0, 3);
-            mouseDelta = Vector3.zero;
-        }
+        internal static void EndFrame() { down.Clear(); }
 
         /// <summary>Host: holds or releases a key; a key that goes down counts as down for this frame.</summary>
         public static void SetKey(KeyCode key, bool pressed)
@@ -99,36 +81,23 @@ namespace UnityEngine
             if (!pressed) held.Remove(key);
         }
 
-        /// <summary>Host: sets the mouse position (and its delta) and a button's state.</summary>
-        public static void SetMouse(Vector3 position, int button = -1, bool pressed = false)
-        {
-            mouseDelta = position - mouse;
-            mouse = position;
-            if (button < 0) return;
-            if (pressed && !buttons[button]) buttonsDown[button] = true;
-            buttons[button] = pressed;
-        }
-
-        /// <summary>Host: the touches now on the screen.</summary>
-        public static void SetTouches(params Touch[] current) { s_Touches = current; }
-
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetMouseButton(int button) { return buttons[button]; }
-        public static bool GetMouseButtonDown(int button) { return buttonsDown[button]; }
-        public static Vector3 mousePosition { get { return mouse; } }
-        public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch[] touches { get { return s_Touches; } }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static int touchCount { get { return 0; } }
+        public static Touch[] touches { get { return new Touch[0]; } }
 
-        /// <summary>Raw axes: arrows and WASD for Horizontal and Vertical, the mouse delta for Mouse X and Y.</summary>
+        /// <summary>Raw axes: arrows and WASD for Horizontal and Vertical; the still mouse for Mouse X and Y.</summary>
         public static float GetAxis(string axisName)
         {
             switch (axisName)
             {
                 case "Horizontal": return Axis(KeyCode.RightArrow, KeyCode.D) - Axis(KeyCode.LeftArrow, KeyCode.A);
                 case "Vertical": return Axis(KeyCode.UpArrow, KeyCode.W) - Axis(KeyCode.DownArrow, KeyCode.S);
-                case "Mouse X": return mouseDelta.x * 0.1f;
-                case "Mouse Y": return mouseDelta.y * 0.1f;
+                case "Mouse X":
+                case "Mouse Y": return 0f;
             }
             throw new ArgumentException("Input Axis " + axisName + " is not setup.");
         }
@@ -243,14 +212,13 @@ namespace UnityEngine
 
     public class WWW : YieldInstruction
     {
-        public string url { get; private set; }
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
         public string error { get; private set; }
 
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
-            return new WWW { url = url, error = "downloads are not available here" };
+            return new WWW { error = "downloads are not available here" };
         }
     }
 

@@ -7,7 +7,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         string id { get; }
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -35,7 +34,6 @@ namespace UnityEngine
         class LocalUser : ILocalUser
         {
             public string id { get { return "0"; } }
-            public bool authenticated { get { return false; } }
             public void Authenticate(Action<bool> callback) { callback(false); }
         }
 

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal List<Delegate> m_Calls = new List<Delegate>();
-        public void RemoveAllListeners() { m_Calls.Clear(); }
     }
 
     [Serializable]
@@ -82,8 +81,7 @@ namespace UnityEngine.UI
 
     public class VertexHelper
     {
-        public int currentVertCount { get; private set; }
-        public void Clear() { currentVertCount = 0; }
+        public void Clear() { }
     }
 
     public abstract class Graphic : UIBehaviour

@@ -7,7 +7,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        Engine.Reset(args.Length > 0 ? args[0] : Path.Combine(Environment.CurrentDirectory, "prefs.json"));
+        Engine.Reset(args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "game-prefs.json"));
         Scenes.Register();
         Engine.LoadScene(Scenes.Preloader);
         Host.Run(Console.In, Console.Out);

@@ -454,7 +454,7 @@ namespace UnityEngine
 
         // ---------- cloning
 
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             GameObject source = original is Component ? ((Component)original).gameObject : (GameObject)original;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);

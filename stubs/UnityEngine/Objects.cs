@@ -33,10 +33,10 @@ namespace UnityEngine
             if (go != null) go.m_Kept = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            T clone = (T)Engine.Clone(original, null);
+            T clone = (T)Engine.Clone(original);
             Transform t = clone is Component ? ((Component)(object)clone).transform : ((GameObject)(object)clone).transform;
             t.position = position;
             t.rotation = rotation;

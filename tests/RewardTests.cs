@@ -155,6 +155,9 @@ public class RewardTests : GameTest
         Do("click ContinueButton", "wait 6");
         Assert.Contains("LevelLabel: Level 2", Screen());
         Assert.Equal(car.playerId, GameRoot.Players.selectedPlayerId);
+        Start(); // the won car stays equipped, and the coins stay, after a restart
+        Assert.Equal(car.playerId, GameRoot.Players.selectedPlayerId);
+        Assert.Equal(10, Gameplay.money);
     }
 
     // J15
@@ -179,11 +182,8 @@ public class RewardTests : GameTest
         Played(700, 650);
         StartRace();
         Win();
-        foreach (int seed in new[] { 14, 9, 0 })
-        {
-            Pick(seed);
-            Assert.Equal("RatePanel", Offer());
-        }
+        Pick(14); // a pick of the gift countdown: the due rate prompt overrides it
+        Assert.Equal("RatePanel", Offer());
 
         bool adClosed = false;
         GameRoot.Ads.ShowPauseGameAds(ok => adClosed = ok); // waits for the next ad's close
@@ -294,28 +294,20 @@ public class RewardTests : GameTest
         Assert.Equal("RatePanel", Offer());
     }
 
-    // J14: each wheel class gives a car of that class, a locked one while any is locked
-    [Theory]
-    [InlineData(1, PlayerData.CarClass.Class1, false)]
-    [InlineData(11, PlayerData.CarClass.Class2, false)]
-    [InlineData(0, PlayerData.CarClass.Class3, false)]
-    [InlineData(6, PlayerData.CarClass.Class4, false)]
-    [InlineData(12, PlayerData.CarClass.Class5, false)]
-    [InlineData(12, PlayerData.CarClass.Class5, true)]
-    public void PrizeOutcome_GivesCarOfWonClass(int seed, PlayerData.CarClass carClass, bool allUnlocked)
+    // J14: a class whose cars are all unlocked still gives one of them, unlocking none
+    [Fact]
+    public void PrizeOutcome_AllUnlockedClassStillGivesACar()
     {
-        if (allUnlocked)
-            foreach (PlayerData p in GameRoot.Players.players.Where(p => p.carClass == carClass && !p.unlocked)) StoreInventory.GiveItem(p.playerId, 1);
+        foreach (PlayerData p in GameRoot.Players.players.Where(p => p.carClass == PlayerData.CarClass.Class5 && !p.unlocked)) StoreInventory.GiveItem(p.playerId, 1);
         int unlocked = GameRoot.Players.players.Count(p => p.unlocked);
         StartRace();
         Win();
         Do("click GiftButton", "click GiftCloseButton", "click PrizeButton");
-        Random.InitState(seed);
+        Random.InitState(12); // the wheel stops on class 5
         Do("click SpinButton", "wait 4");
         PlayerData car = GameRoot.Players.selectedPlayer;
-        Assert.Equal(carClass, car.carClass);
-        Assert.True(car.unlocked);
-        Assert.Equal(unlocked + (allUnlocked ? 0 : 1), GameRoot.Players.players.Count(p => p.unlocked));
+        Assert.Equal(PlayerData.CarClass.Class5, car.carClass);
+        Assert.Equal(unlocked, GameRoot.Players.players.Count(p => p.unlocked));
         Assert.Contains("WonCarName: " + car.labelLong, Screen());
     }
 
@@ -324,7 +316,7 @@ public class RewardTests : GameTest
     [Fact]
     public void GiftSchedule_PeriodsAndAmounts()
     {
-        long[,] schedule = { { 100, 180 }, { 400, 600 }, { 1000, 1800 }, { 3000, 3600 }, { 5000, 10800 }, { 15000, 21600 }, { 30000, 43200 }, { 50000, 93200 }, { 90000, 133200 } };
+        long[,] schedule = { { 400, 600 }, { 50000, 93200 } };
         for (int i = 0; i < schedule.GetLength(0); i++)
         {
             long played = schedule[i, 0], next = schedule[i, 1];

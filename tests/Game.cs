@@ -2,6 +2,7 @@
 // (scene 1 loaded directly), then acts through the host's commands.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +45,12 @@ public abstract class GameTest : IDisposable
     protected void StartRace(string level = "1")
     {
         Do("click PlayButton", "click Level" + level, "wait 6");
+    }
+
+    /// <summary>The first live object of that name, active or not.</summary>
+    protected static GameObject Named(string name)
+    {
+        return Engine.Objects().First(go => go.name == name);
     }
 
     protected static RaceyTrackExtension Gameplay { get { return GameRoot.Game.Gameplay; } }

@@ -43,11 +43,6 @@ public class RaceTests : GameTest
         Cops.DespawnAll();
     }
 
-    static GameObject Named(string name)
-    {
-        return Engine.Objects().First(go => go.name == name);
-    }
-
     static void SaveBestTimes(int levels, float time)
     {
         for (int i = 1; i <= levels; i++) PlayerPrefsExt.Set<float>("RaceyTrack.LevelBest." + i, time);

@@ -17,11 +17,6 @@ using Random = UnityEngine.Random;
 
 public class SystemTests : GameTest
 {
-    static GameObject Find(string name)
-    {
-        return Engine.Objects().FirstOrDefault(go => go.name == name);
-    }
-
     static List<GameObject> Active(string name)
     {
         return Engine.Objects().Where(go => go.name == name && go.activeInHierarchy).ToList();
@@ -251,20 +246,20 @@ public class SystemTests : GameTest
     {
         StartRace();
         Assert.Equal(40f, Camera.main.farClipPlane);
-        Renderer building = Find("Building").GetComponent<Renderer>();
+        Renderer building = Named("Building").GetComponent<Renderer>();
         Car.position = new Vector3(0f, 0.8f, 110f);
         Do("wait 1");
         Assert.Equal("Fade", building.sharedMaterial.name);
-        Assert.False(Find("TouchControls").activeSelf);
-        Image marker = Find("FinishMarker").GetComponent<Image>();
+        Assert.False(Named("TouchControls").activeSelf);
+        Image marker = Named("FinishMarker").GetComponent<Image>();
         Assert.False(marker.enabled);
         Car.position = new Vector3(0f, 0.8f, -60f);
         Do("wait 1");
         Assert.Equal("Concrete", building.sharedMaterial.name);
         Assert.True(marker.enabled);
-        Assert.Equal(Car.position.y + 20f, Find("SkyLight").transform.position.y, 3);
+        Assert.Equal(Car.position.y + 20f, Named("SkyLight").transform.position.y, 3);
 
-        Transform package = Find("Package2").transform;
+        Transform package = Named("Package2").transform;
         package.position += Vector3.up * 10f;
         Do("wait 0.02");
         Assert.Equal(0.5f, package.position.y, 3);
@@ -319,16 +314,16 @@ public class SystemTests : GameTest
         Engine.SoundLog.Clear();
         Do("hold UpArrow", "wait 1.5", "release UpArrow");
         Assert.Contains("Wood", Engine.SoundLog);
-        Assert.True(Find("Plank1").GetComponent<Rigidbody>().useGravity);
+        Assert.True(Named("Plank1").GetComponent<Rigidbody>().useGravity);
 
         Car.position = new Vector3(-8f, 0.8f, 42f);
         Car.GetComponent<Rigidbody>().velocity = Vector3.zero;
-        Find("Barrel").GetComponent<DestroyableObject>().ApplyDamage(1f, Car.gameObject);
+        Named("Barrel").GetComponent<DestroyableObject>().ApplyDamage(1f, Car.gameObject);
         Do("wait 0.1");
         DestroyableObject car = Car.GetComponent<DestroyableObject>();
         Assert.InRange(car.hp, 15f, 19.9f);
         Assert.Empty(Active("Smoke(Clone)"));
-        car.ApplyDamage(car.hp - 8f, Find("Cone"));
+        car.ApplyDamage(car.hp - 8f, Named("Cone"));
         Assert.Single(Active("Smoke(Clone)"));
 
         Car.position = new Vector3(30f, 0.8f, 40f);
@@ -385,8 +380,8 @@ public class SystemTests : GameTest
     [Fact]
     public void J28_PlatformAndVersionSelection()
     {
-        Assert.False(Find("AndroidOnly").activeSelf);
-        Assert.True(Find("FreeVersion").activeSelf);
+        Assert.False(Named("AndroidOnly").activeSelf);
+        Assert.True(Named("FreeVersion").activeSelf);
         BundleProperty property = new BundleProperty();
         property.strings = new[]
         {

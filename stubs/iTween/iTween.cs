@@ -29,7 +29,6 @@ public class iTween : MonoBehaviour
 
     public static void ValueTo(GameObject target, Hashtable args)
     {
-        args = new Hashtable(args, StringComparer.OrdinalIgnoreCase);
         iTween tween = target.AddComponent<iTween>();
         tween.from = Convert.ToSingle(args["from"]);
         tween.to = Convert.ToSingle(args["to"]);

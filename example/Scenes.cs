@@ -163,10 +163,11 @@ public static class Scenes
         GameObject gameObject = Obj("Game", t);
         root.game = gameObject.AddComponent<GameManager>();
         root.game.defaultSpawnPool = gameObject.AddComponent<SpawnPool>();
-        RaceyTrackExtension gameplay = gameObject.AddComponent<RaceyTrackExtension>();
         gameObject.AddComponent<TimeExtension>();
         gameObject.AddComponent<GiftExtension>().allowFreeGift = true;
         MissionsExtension missions = gameObject.AddComponent<MissionsExtension>();
+        // after the missions, so that a mission made at a race's end is on that race's end screen
+        RaceyTrackExtension gameplay = gameObject.AddComponent<RaceyTrackExtension>();
         gameObject.AddComponent<LocalNotificationsExtension>();
         gameObject.AddComponent<MissionManager>();
         missions.missions = new[]
@@ -348,11 +349,16 @@ public static class Scenes
         Btn(levels, "NextPageButton", snap.NextScreen);
         Btn(levels, "PreviousPageButton", snap.PreviousScreen);
         menu.winGamePanel = Ui("MenuWinGamePanel", menu.stateUI, false);
+        MenuPanel.MenuPanelDelegate startupAds = null;
+        startupAds = panel => { menu.stateUI.onShowComplete -= startupAds; root.ads.ShowStartupAds(); };
+        menu.stateUI.onShowComplete += startupAds;
+        menu.stateUI.onShowComplete += panel => root.ads.ShowBanner();
 
         // race HUD
         GameState game = states.Game;
         HudUI hud = Panel<HudUI>(canvas, "HudUI");
         game.stateUI = hud;
+        hud.onShowComplete += panel => root.ads.HideBanner();
         hud.healthBar = Bar(hud, "HealthBar");
         hud.coinsText = Label(hud, "HudCoins");
         hud.timerText = Label(hud, "Timer");
@@ -406,18 +412,25 @@ public static class Scenes
         mission.missionLabel = Label(mission, "MissionLabel");
         mission.disabledGift = Ui("MissionGiftLocked", mission);
         mission.enabledGift = Ui("MissionGiftReady", mission);
+        end.onShowComplete += panel =>
+        {
+            MissionsExtension missions = root.game.GetExtension<MissionsExtension>();
+            if (missions.isMissionAvailable) { mission.Show(); mission.UpdateState(missions.activeMission); }
+            else mission.Hide();
+        };
 
         // pause and settings
         PauseUI pause = Panel<PauseUI>(canvas, "PauseUI");
         ui.pauseUI = pause;
         Btn(pause, "ResumeButton", game.OnUnpauseGame);
         Btn(pause, "PauseSettingsButton", pause.OnSettings);
-        Btn(pause, "ResetButton", pause.OnReset);
+        Btn(pause, "ResetButton", pause.OnReset, root.ads.ShowReturnToMenuAds);
         SettingsUI settings = Panel<SettingsUI>(canvas, "SettingsUI");
         ui.settingsUI = settings;
         settings.returnButton = Btn(settings, "SettingsBackButton");
         settings.musicVol = Bar(settings, "MusicVolume");
         settings.sfxVol = Bar(settings, "SfxVolume");
+        Btn(settings, "MusicButton", root.sound.SwitchMusicState);
         settings.qualityToggles = Toggles(settings, "QualityToggles", "Low", "Mid", "High");
         settings.languageCodes = new[] { "en", "de" };
         settings.languageToggles = Toggles(settings, "LanguageToggles", "English", "Deutsch");
@@ -574,8 +587,7 @@ public static class Scenes
         rain.ambientIntensity = 0.5f;
         rain.minDuration = 10f;
         rain.maxDuration = 20f;
-        effects.effectPrefabs = new CameraEffectBase[] { rain, Prefab<SlowMoAndZoomIn>("SlowMotion") };
-        effects.effectChance = 0f;
+        effects.effectPrefabs = new CameraEffectBase[] { rain };
         Obj("SkyLight", t).AddComponent<Light>().gameObject.AddComponent<FollowPlayerTransform>().offset = new Vector3(0f, 20f, 0f);
         GameObject levelCanvas = Ui("LevelCanvas", chunk);
         levelCanvas.AddComponent<Canvas>();

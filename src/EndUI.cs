@@ -190,11 +190,11 @@ public class EndUI: MenuPanel {
         var amount = giftExt.GenerateGift();
         canShowVideo = false;
         giftExt.ClaimGift();
+        // Makes the next refresh show the spin button unless a video or rate prompt overrides it.
+        forcePrizeLeft = true;
         // The handler unsubscribes itself, so each overlay triggers one refresh.
         GameRoot.UI.giftPanel.onShowComplete += HandleGittShowComplete;
         GameRoot.UI.ShowGiftOverlay(amount);
-        // Makes the next refresh show the spin button unless a video or rate prompt overrides it.
-        forcePrizeLeft = true;
     }
 
     public void OnClaimNormalGift() {
@@ -219,9 +219,9 @@ public class EndUI: MenuPanel {
     }
 
     public void OnShowVideoAd() {
-        GameRoot.Ads.ShowVideo(OnVideoShown);
         canShowVideo = false;
         forcePrizeLeft = true;
+        GameRoot.Ads.ShowVideo(OnVideoShown);
     }
 
     void OnVideoShown() {

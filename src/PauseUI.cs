@@ -5,9 +5,9 @@ public class PauseUI: MenuPanel {
 
     public override void Show ()
     {
+        // Keeps the scale found when the screen first opens, so Hide restores it rather than forcing 1.
+        if (!gameObject.activeSelf) currentTimeScale = Time.timeScale;
         base.Show ();
-        // Keeps the previous scale so Hide restores it rather than forcing 1.
-        currentTimeScale = Time.timeScale;
         Time.timeScale = 0;
     }
 

@@ -366,7 +366,12 @@ public class RaceyTrackExtension : GameplayExtension
 	IEnumerator UpdateLeaderboards(){
 		ScoreManager scores = GameRoot.Scores;
 
-		yield return null;
+		while (true) {
+			yield return new WaitForSeconds(1f);
+			if(GameRoot.Game.gameState == GameManager.GameplayStates.Started){
+				Array.ForEach (scores.highscoreBoards, delegate(ScoreManager.HighscoreBoard board) { scores.ReportBoardScore (board, Mathf.FloorToInt (distance)); });
+			}
+		}
 	}
 	#endregion
 
@@ -476,6 +481,7 @@ public class RaceyTrackExtension : GameplayExtension
 		});
 		if (pickup != null) {
 			pickup.progress ++;
+			PlayerPrefsExt.Set<int>(Enum.GetName(typeof(PickupGroupType), pickup.pickupGroup)+"_progress",pickup.progress);
 			if (pickup.progress < pickup.total) {
 				GameRoot.UI.ShowMessage (GameRoot.Local.GetText ("Menu.PackagesFound") + " " + pickup.progress +"/"+pickup.total);
 			} else {
@@ -512,9 +518,12 @@ public class RaceyTrackExtension : GameplayExtension
 		//spawn next
 		SpawnPlayer ();
 		if (gameplayRoutineRef != null) {
-			//respawned during a race: drive on, and a kill still ends it
+			//respawned during a race: drive on, a kill still ends it, and the mobs spawn around the new car
 			vehicle.Lock (false);
 			playerDestroyable.onObjectDestroyed += HandlePlayerKilled;
+			Array.ForEach(activeChunk.allSpawners, delegate(MobSpawner spawner) {
+				if (spawner.enabled) spawner.activatorTransform = playerTransform;
+			});
 		}
 		if (onRespawnPlayer != null)
 			onRespawnPlayer ();

@@ -317,6 +317,13 @@ public class RaceTests : GameTest
         Assert.Equal(115, Gameplay.money);
         Gameplay.ActivateObject(cone);
         Assert.Equal(116, Gameplay.money);
+
+        Do("key F4", "wait 0.5", "click MenuButton", "wait 2"); // the group's progress outlives the race
+        Gameplay.SelectLevel("13");
+        Gameplay.Play();
+        Do("wait 6");
+        MoveCar(-6f, 25f);
+        Assert.Contains("Messages: All packages found!", Screen());
     }
 
     // J26

@@ -79,6 +79,8 @@ public class RewardTests : GameTest
         Do("click ResumeButton", "wait 1");
         Assert.DoesNotContain("[ResumeButton]", Screen());
         Assert.True(Time.time > time);
+        Do("click PauseButton", "pause", "resume"); // the pause screen keeps the scale it first found
+        Assert.Equal(1f, Time.timeScale);
 
         Do("pause");
         Assert.Contains("[ResumeButton]", Screen());
@@ -170,9 +172,11 @@ public class RewardTests : GameTest
         Win();
         Assert.Equal("VideoButton", Offer()); // the video beats the due rate prompt
         Assert.Contains("VideoReward: 25", Screen());
+        PlayerPrefsExt.SetBool(PlayerPrefsExt.PrefKeys.RateUs, true);
         Do("click VideoButton", "wait 1");
         Assert.Equal(35, Gameplay.money);
         Assert.Contains("GiftAmount: 25", Screen());
+        Assert.Equal("NeedCoins", Offer()); // the spin prompt follows the video at once
     }
 
     // J16, and the rate prompt rule: due after 10 min of play time, never again once rated
@@ -238,10 +242,14 @@ public class RewardTests : GameTest
         StartRace();
         Win();
         Assert.Null(missions.activeMission); // none while the free gift is pending
+        Assert.DoesNotContain("MissionLabel", Screen());
         Do("click GiftButton", "click GiftCloseButton", "click ReplayButton", "wait 6");
         Win();
         MissionsExtension.Mission mission = missions.activeMission;
         Assert.NotNull(mission);
+        string label = new[] { "traffic:Hit traffic cars", "props:Knock over props", "pedestrians:Scare pedestrians" }
+            .First(l => l.StartsWith(mission.missionData.scoringObjectType + ":")).Split(':')[1];
+        Assert.Contains("MissionLabel: " + label + " / 0/" + mission.total, Screen());
 
         Do("click ReplayButton", "wait 6");
         ScoringObject lamp = Scoring("lamps"), hit = Scoring(mission.missionData.scoringObjectType);
@@ -252,8 +260,6 @@ public class RewardTests : GameTest
 
         MissionPanel panel = Engine.Objects().Select(go => go.GetComponent<MissionPanel>()).First(p => p != null);
         panel.UpdateState(mission);
-        string label = new[] { "traffic:Hit traffic cars", "props:Knock over props", "pedestrians:Scare pedestrians" }
-            .First(l => l.StartsWith(mission.missionData.scoringObjectType + ":")).Split(':')[1];
         Assert.Equal(label + "\n1/" + mission.total, panel.missionLabel.text);
         Assert.True(panel.disabledGift.activeSelf);
         Assert.False(panel.enabledGift.activeSelf);
@@ -276,8 +282,7 @@ public class RewardTests : GameTest
         Do("click GiftButton", "click GiftCloseButton");
         int money = Gameplay.money;
         Assert.InRange(money, 60, 89); // 10 won and a periodic gift
-        Pick(14); // the next refresh after a claim shows the spin prompt whatever the pick
-        Assert.Equal("NeedCoins", Offer());
+        Assert.Equal("NeedCoins", Offer()); // the refresh right after a claim shows the spin prompt whatever the pick
         Assert.Contains("NeedCoinsLabel: " + (100 - money), Screen());
 
         Pick(14); // picks 0 and 1: the countdown to the 10 min gift

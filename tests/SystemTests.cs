@@ -109,17 +109,13 @@ public class SystemTests : GameTest
         ads.ShowMissionEndAds(closed.Add);
         Assert.Equal(2, closed.Count);
 
-        ads.ShowPauseGameAds(closed.Add);
-        ads.ShowStartupAds();
-        Do("wait 2.9");
-        Assert.Equal(2, closed.Count);
-        Do("wait 0.2");
-        Assert.Equal(3, closed.Count);
-
+        // the start-up ad 3 s after the menu first shows, the banner in the menu only, an ad on reset
+        Start();
         AdLog log = RecordAds();
-        ads.ShowBanner();
-        ads.HideBanner();
-        Assert.Equal(new[] { "banner", "hide banner" }, log.calls);
+        Do("wait 1.9");
+        Assert.DoesNotContain("interstitial", log.calls);
+        Do("wait 0.2", "click PlayButton", "click Level1", "wait 6", "click PauseButton", "click ResetButton", "wait 2");
+        Assert.Equal(new[] { "interstitial", "hide banner", "banner", "interstitial" }, log.calls.Where(call => call != "fetch"));
     }
 
     // J22
@@ -137,6 +133,7 @@ public class SystemTests : GameTest
         Car.position += new Vector3(0f, 0f, 1001f);
         Do("wait 1.1");
         Assert.True(Gameplay.distance > 1000f);
+        Assert.Equal((int)Gameplay.distance, PlayerPrefs.GetInt("ScoreManager.distance_score"));
         Assert.Equal(1, Gameplay.achievements[0].progress);
         Assert.Equal(1, PlayerPrefsExt.Get<int>("Achievement.distance", 0));
     }
@@ -195,7 +192,7 @@ public class SystemTests : GameTest
         GameRoot.Sound.GenerateSoundForCollider(body, Car.position + new Vector3(0f, 0f, 31f), true);
         Assert.Equal(new[] { "MetalHit" }, Engine.SoundLog);
 
-        GameRoot.Sound.SwitchMusicState();
+        Do("click PauseButton", "click PauseSettingsButton", "click MusicButton");
         Assert.False(music.isPlaying);
         Assert.False(PlayerPrefsExt.GetBool(PlayerPrefsExt.PrefKeys.Music, true));
         Start();
@@ -226,8 +223,11 @@ public class SystemTests : GameTest
     {
         StartRace();
         float ambient = RenderSettings.ambientIntensity;
-        Random.InitState(1);
-        Object.FindObjectOfType<EffectGenerator>().GenerateNow();
+        Gameplay.bustedDistanceSq = 0f; // no bust ends the race first
+        EffectGenerator effects = Object.FindObjectOfType<EffectGenerator>();
+        effects.effectChance = 1f;
+        for (int i = 0; i < 10 && Object.FindObjectOfType<WeatherEffect>() == null; i++) Do("wait 1"); // rain comes from the generator's own check
+        effects.effectChance = 0f;
         Do("wait 1.1");
         Assert.NotNull(Object.FindObjectOfType<WeatherEffect>());
         Assert.Equal(ambient * 0.5f, RenderSettings.ambientIntensity, 3);
@@ -331,6 +331,7 @@ public class SystemTests : GameTest
         Assert.Contains("Messages: Back on the road", Screen());
         Assert.Equal(20f, Car.GetComponent<DestroyableObject>().hp);
         Assert.InRange(Car.position.z, -1f, 1f);
+        Assert.Equal(Car, GameRoot.Loader.loadedChunks[0].copSpawner.activatorTransform);
         Do("hold UpArrow", "wait 1", "release UpArrow");
         Assert.True(Car.position.z > 2f);
     }
@@ -454,6 +455,7 @@ public class SystemTests : GameTest
     public void Rule_AdsFrequenciesAndDisabledAds()
     {
         AdsManager ads = GameRoot.Ads;
+        Do("wait 2.1"); // past the scenes' start-up ad
         AdLog log = RecordAds();
         ads.pauseGameAdFrequency = 2;
         ads.endGameFrequency = 3;

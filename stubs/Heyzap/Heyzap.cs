@@ -1,5 +1,5 @@
 // Stand-in for the Heyzap ad service: a fetch makes an ad available at once and a shown ad is
-// closed at once ("show" then "hide"); no ad is ever displayed.
+// closed at once ("show" then "hide"); no ad is ever displayed, interstitials and banners are printed.
 namespace Heyzap
 {
     public static class HeyzapAds
@@ -22,6 +22,7 @@ namespace Heyzap
 
         public static void Show()
         {
+            UnityEngine.Debug.Log("Heyzap > interstitial");
             if (listener != null)
             {
                 listener("show", "default");
@@ -97,10 +98,12 @@ namespace Heyzap
     {
         public static void ShowWithOptions(HZBannerShowOptions showOptions)
         {
+            UnityEngine.Debug.Log("Heyzap > banner at " + showOptions.Position);
         }
 
         public static void Destroy()
         {
+            UnityEngine.Debug.Log("Heyzap > banner removed");
         }
     }
 }

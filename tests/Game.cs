@@ -18,10 +18,12 @@ public abstract class GameTest : IDisposable
         Start();
     }
 
-    /// <summary>(Re)starts the player on the same prefs file at the root scene and lets it reach the menu.</summary>
+    /// <summary>(Re)starts the player on the same prefs file at the root scene and lets it reach the menu,
+    /// with the same random draws on every run.</summary>
     protected void Start()
     {
         Engine.Reset(prefs);
+        UnityEngine.Random.InitState(0);
         Scenes.Register();
         Engine.LoadScene(Scenes.Root);
         Engine.Run(1f);

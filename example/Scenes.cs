@@ -121,7 +121,7 @@ public static class Scenes
 
     static void Look(GameObject go, string material)
     {
-        go.AddComponent<MeshFilter>().mesh = new Mesh();
+        go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
         go.AddComponent<MeshRenderer>().sharedMaterial = Mat(material);
     }
 

@@ -26,7 +26,7 @@ public abstract class CameraEffectBase : MonoBehaviour {
 	}
 	
 	void OnDestroy () {
-		Deactivate ();
+		if (activated) Deactivate ();
 	}
 
 	protected abstract void Initialize();

@@ -4,7 +4,7 @@
 /// </summary>
 public class Config
 {
-    public static int[] LevelXP = new int [] { 5, 12, 21, 8, 35, 55, 82, 119, 172, 246, 349, 494, 638 };
+    public static int[] LevelXP = new int [] { 5, 12, 21, 28, 35, 55, 82, 119, 172, 246, 349, 494, 638 };
     /// <summary>
     /// Three ascending thresholds, one per star.
     /// </summary>

@@ -168,6 +168,7 @@ public class DamageableVehicle : MonoBehaviour
 
 		if (mainRenderer != null && savedMaterial != null)
 		{
+			Destroy(mainRenderer.sharedMaterial);
 			mainRenderer.sharedMaterial = savedMaterial;
 			savedMaterial = null;
 		}

@@ -89,7 +89,8 @@ public class DestroyableObject : MonoBehaviour {
 	
 	void OnEnable(){
 		destroyed = false;
-		totalHp = hp;
+		if(totalHp <= 0) totalHp = hp;
+		hp = totalHp;
 		destroyed = false;
 	}
 

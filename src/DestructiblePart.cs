@@ -6,8 +6,9 @@ public class DestructiblePart : MonoBehaviour {
 	bool activated = false;
 
 	void OnEnable(){
+		activated = false;
 		Rigidbody myBody = GetComponent<Rigidbody>();
-		myBody.isKinematic = false;
+		myBody.isKinematic = true;
 		myBody.useGravity = false;
 		myBody.Sleep();
 	}

@@ -21,6 +21,7 @@ public class DimColorEffect : MonoBehaviour
 	{
 		if (rendererRef != null && savedMaterial != null)
 		{
+			Destroy(rendererRef.sharedMaterial);
 			rendererRef.sharedMaterial = savedMaterial;
 			savedMaterial = null;
 		}

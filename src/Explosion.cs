@@ -19,6 +19,7 @@ public class Explosion : MonoBehaviour {
 			Collider[] cols = Physics.OverlapSphere(transform.position, radius);
 			Vector2 rndPoint = Random.insideUnitCircle * randomizePoint;
 			Vector3 eventPoint = transform.position + new Vector3(rndPoint.x, 0, rndPoint.y);
+			var pushedBodies = new System.Collections.Generic.HashSet<Rigidbody>();
 			
 			foreach(var c in cols){
 				if(((1 << c.gameObject.layer) & effectMask.value) == 0){ continue; }
@@ -29,7 +30,7 @@ public class Explosion : MonoBehaviour {
 					cBody = dmgListener.destroyable.rigidbodyRef;
 				}
 				
-				if(cBody != null && !cBody.isKinematic){
+				if(cBody != null && !cBody.isKinematic && pushedBodies.Add(cBody)){
 					cBody.WakeUp();
 					cBody.AddExplosionForce(force, eventPoint, radius, 1, forceMode);
 					cBody.AddRelativeTorque(torqueForce, forceMode);

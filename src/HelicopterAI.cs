@@ -27,7 +27,7 @@ public class HelicopterAI : MonoBehaviour
 		}
 	}
 
-	void Update()
+	void FixedUpdate()
 	{
 		Vector3 pos = target.position;
 		pos.y = transform.position.y;

@@ -60,7 +60,7 @@ public class LanguageManager : MonoBehaviour
 		return key;
 	}
 
-	private Regex Wildcard = new Regex(@"\{(\S+)\}", RegexOptions.Singleline);
+	private Regex Wildcard = new Regex(@"\{(\S+?)\}", RegexOptions.Singleline);
 	
 	public string GetString(string formatText)
 	{

@@ -82,8 +82,8 @@ public class LevelSelectButton : MonoBehaviour
         buttonRef.image.sprite = completeState.normalSprite;
         buttonRef.spriteState = new SpriteState
         {
-            pressedSprite = normalState.pressedSprite,
-            disabledSprite = normalState.disabledSprite
+            pressedSprite = completeState.pressedSprite,
+            disabledSprite = completeState.disabledSprite
         };
     }
 

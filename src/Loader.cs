@@ -44,6 +44,8 @@ public class Loader : MonoBehaviour
 		{
 			UpdateLoadingTexture(levelIdx);
 			loaderOverlay.Show();
+			if(onLevelLoadingStarted != null)
+				onLevelLoadingStarted(levelIdx);
 			
 			StartCoroutine(LoadLevelAfterOverlayShown(levelIdx, additive, async));
 		}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Events;
 using System;
 using System.Collections;
 
@@ -19,6 +20,7 @@ public class MenuPanel : MonoBehaviour
     private int showAnimationHash;
     private int hideAnimationHash;
     private Action hideCallback, returnAction;
+    private UnityAction returnListener;
 
     private void OnEnable()
     {
@@ -47,7 +49,7 @@ public class MenuPanel : MonoBehaviour
         
         if (returnButton != null)
         {
-            returnButton.onClick.AddListener(() => {
+            returnButton.onClick.AddListener(returnListener = () => {
                 if (returnAction == null)
                 {
                     Hide();
@@ -57,6 +59,14 @@ public class MenuPanel : MonoBehaviour
                     returnAction();
                 }
             });
+        }
+    }
+
+    private void OnDisable()
+    {
+        if (returnButton != null)
+        {
+            returnButton.onClick.RemoveListener(returnListener);
         }
     }
 
@@ -178,7 +188,7 @@ public class MenuPanel : MonoBehaviour
         }
     }
 
-    void FixedUpdate()
+    void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {

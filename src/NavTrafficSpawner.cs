@@ -36,7 +36,7 @@ public class NavTrafficSpawner : MobSpawner
 		Vector3 point = GetTrafficPoint(activatorTransform.position, out spawnNode, out nextNode);
 
 		Vector3 validPoint = point;
-		if (ValidateSpawnPoint(point, out validPoint))
+		if (spawnNode != null && ValidateSpawnPoint(point, out validPoint))
 		{
 			GameObject instance = SpawnSingle(validPoint);
 			CarAI car = instance.GetComponent<CarAI>();
@@ -58,11 +58,18 @@ public class NavTrafficSpawner : MobSpawner
 		{
 			NNInfo info = linkedGraph.GetNearest(spawnPoint, NNConstraint.Default);
 
-			if (info.node.Walkable)
+			if (info.node != null && info.node.Walkable)
 			{
 				spawnPoint = info.clampedPosition;
 				spawnNode = info.node;
 			}
+		}
+
+		if (spawnNode == null)
+		{
+			// no walkable node to ride from: Spawn skips this point
+			outSpawnNode = outTargetNode = null;
+			return spawnPoint;
 		}
 
 		// Get random node nearby spawn point

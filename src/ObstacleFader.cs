@@ -117,7 +117,7 @@ public class ObstacleFader : MonoBehaviour
 		Renderer rendererRef = RaycastObstacle();
 		if (rendererRef != null)
 		{
-			Gizmos.DrawWireMesh(rendererRef.GetComponent<MeshFilter>().mesh, rendererRef.transform.position, rendererRef.transform.rotation, rendererRef.transform.localScale);
+			Gizmos.DrawWireMesh(rendererRef.GetComponent<MeshFilter>().sharedMesh, rendererRef.transform.position, rendererRef.transform.rotation, rendererRef.transform.localScale);
 
 		}
 	}

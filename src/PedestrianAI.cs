@@ -113,7 +113,7 @@ public class PedestrianAI : MonoBehaviour
 		}
 
 		ChangeState(States.Seek);
-		StartCoroutine(UpdateRoutine());
+		StartCoroutine("UpdateRoutine");
 
 		Rigidbody rigidbodyRef = GetComponent<Rigidbody>();
 		if (rigidbodyRef != null) rigidbodyRef.Sleep();

@@ -369,6 +369,8 @@ public class PlayerPrefsExt
         String data = String.Empty;
 
         data = (String)value.GetType().GetMethod("ToString", new Type[] { }).Invoke(value, null);
+        if (value is Color)
+            data = "#" + ColorUtility.ToHtmlStringRGBA((Color)(object)value);
 
         SaveData(key, data);
     }
@@ -378,6 +380,8 @@ public class PlayerPrefsExt
         String data = String.Empty;
 		
 		data = (String)value.GetType().GetMethod("ToString", new Type[] { }).Invoke(value, null);
+		if (value is Color)
+			data = "#" + ColorUtility.ToHtmlStringRGBA((Color)(object)value);
 
 		PlayerPrefs.SetString(key, data);
         SaveData();

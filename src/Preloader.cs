@@ -46,7 +46,7 @@ public class Preloader : MonoBehaviour
 		
 		progressSlider.gameObject.SetActive(true);
 		
-		while (async.isDone || (Time.realtimeSinceStartup - startTime) < this.minPreloadTime)
+		while (!async.isDone || (Time.realtimeSinceStartup - startTime) < this.minPreloadTime)
 		{
 			progressSlider.value = Mathf.Min((Time.realtimeSinceStartup - startTime) / minPreloadTime, async.progress);
 			
@@ -112,6 +112,7 @@ public class Preloader : MonoBehaviour
 		if (expPath == null)
 		{
 		    if (progressText) progressText.text = "External storage is not available!";
+			yield break;
 		}
 		
 		string mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);

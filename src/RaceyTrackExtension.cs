@@ -179,7 +179,8 @@ public class RaceyTrackExtension : GameplayExtension
 		gameSessionCounters.timePeriod = 0;
 		gameSessionCounters.trafficCarsPeriod = 0;
 
-		StartCoroutine (CountdownRoutine ());
+		countdownRoutine = CountdownRoutine ();
+		StartCoroutine (countdownRoutine);
 	}
 
 	public override void EndGame (GameManager.EndGameType endType)
@@ -189,6 +190,10 @@ public class RaceyTrackExtension : GameplayExtension
 		if (gameplayRoutineRef != null) {
 			StopCoroutine(gameplayRoutineRef);
 			gameplayRoutineRef = null;
+		}
+		if (countdownRoutine != null) {
+			StopCoroutine(countdownRoutine);
+			countdownRoutine = null;
 		}
 		vehicle.Lock (true);
 		GameRoot.Game.LockControls (true);

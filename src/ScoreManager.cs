@@ -73,6 +73,12 @@ public class ScoreManager : MonoBehaviour
                 board.Reset();
             }
         }
+
+        // Load last stored values, so a lower score reported offline keeps the saved best
+        foreach (var board in highscoreBoards)
+        {
+            board.Load();
+        }
     }
 	
 	//-------------------------

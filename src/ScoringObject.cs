@@ -17,6 +17,7 @@ public class ScoringObject : MonoBehaviour {
 	public bool destroyOnActivate;
 	public bool disableOnActivate;
 	public bool activateOnTouch = true;
+	private bool activateOnTouchSetting;
 	[HideInInspector]public bool activated;
 	public bool activateByPlayerAction; // when this is true and activateOnTouch is false can trigger via HandleObject function from inputprocessor
 	public bool resetTransform;
@@ -82,6 +83,7 @@ public class ScoringObject : MonoBehaviour {
 
 	void OnEnable() {
 		activated = false;
+		activateOnTouch = activateOnTouchSetting;
 
 		if (destroyable != null) {
 			destroyable.onObjectDestroyed += HandleonObjectDestroyed;
@@ -103,6 +105,7 @@ public class ScoringObject : MonoBehaviour {
 	}
 
 	void Awake () {
+		activateOnTouchSetting = activateOnTouch;
 		if (immobilizePhysics && rigidbodyComp != null) {
 			rigidbodyComp.useGravity = false;
 			rigidbodyComp.isKinematic = false;
@@ -135,7 +138,7 @@ public class ScoringObject : MonoBehaviour {
 			rigidbodyComp.useGravity = true;
 		}
 		if (!disableOnActivate && !destroyOnActivate && resetTransform && !resetting) {
-			StartCoroutine(ResetIfAllowed());
+			StartCoroutine("ResetIfAllowed");
 		}
 		if (!activateOnTouch) {
 			return;

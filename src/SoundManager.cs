@@ -179,8 +179,6 @@ public class SoundManager : MonoBehaviour
 	//------------------------------
 	public void GenerateSound (AudioClip clip, Vector3 contactPoint, bool force = false)
 	{
-		if (clip == null) return;
-
         if(GameRoot.Player == null) return;
 
 		// distance to the player
@@ -193,6 +191,7 @@ public class SoundManager : MonoBehaviour
 		if (soundsThisFrame >= 1) return;
 			
 		if (clip == null) clip = this.GetDefaultCollisionSound();
+		if (clip == null) return;
 			
 		if (force || Time.time > this.lastSoundTime + minSoundTimeout)
 		{

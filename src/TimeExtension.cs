@@ -64,7 +64,8 @@ public class TimeExtension : GameplayExtension {
 		long timeSpan = GetTimeSpan();
 		
 		installTime = PlayerPrefsExt.GetLong(InstallTimeKey, timeSpan);
-		aliveTime = timeSpan - installTime;
+		// playTime adds the time since startup, so aliveTime keeps to the time alive at startup
+		aliveTime = timeSpan - installTime - Mathf.FloorToInt(Time.realtimeSinceStartup);
 		pausedTime = PlayerPrefsExt.GetLong(PausedTimeKey, timeSpan);
 		offlineTime = timeSpan - pausedTime;
 	}

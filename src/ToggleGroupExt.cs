@@ -10,6 +10,7 @@ public class ToggleGroupExt : MonoBehaviour
     public ToggleCheckChanged onToggleUnchecked;
 
     private Toggle[] toggles;
+    private int checkedIdx = -1;
     
     void OnEnable()
     {
@@ -21,15 +22,18 @@ public class ToggleGroupExt : MonoBehaviour
         Array.ForEach(toggles, delegate(Toggle toggle) {
             toggle.onValueChanged.AddListener(ToggleCheckedListener);
         });
+        checkedIdx = Array.FindIndex(toggles, delegate (Toggle match) { return match.isOn; });
     }
 
     void ToggleCheckedListener(bool isOn)
     {
-        int changedIdx = Array.FindIndex(toggles, delegate (Toggle match)
+        // a toggle turned off is the one last turned on, as the group turns the new one on first
+        int changedIdx = !isOn ? checkedIdx : Array.FindIndex(toggles, delegate (Toggle match)
             { 
                 return match.isOn;
             }
         );
+        if (isOn) checkedIdx = changedIdx;
         
         if (changedIdx > -1)
         {

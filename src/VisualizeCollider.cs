@@ -10,7 +10,7 @@ public class VisualizeCollider: MonoBehaviour {
             // Built once and reused on every gizmo draw.
             if(meshCache == null)
             {
-                meshCache = GenerateMesh();
+                meshCache = GenerateMesh(0.5f);
             }
             return meshCache;
         }
@@ -33,7 +33,7 @@ public class VisualizeCollider: MonoBehaviour {
         
         // Twelve triangles, two per face, indexing the eight corners above.
         int[] cubeTriangles = {
-            0, 1, 3, 0, 2, 3,
+            0, 1, 2, 0, 2, 3,
             3, 2, 5, 3, 5, 4,
             5, 2, 1, 5, 1, 6,
             3, 4, 7, 3, 7, 0,
@@ -58,7 +58,7 @@ public class VisualizeCollider: MonoBehaviour {
         if(collider != null) {
             if(collider is BoxCollider) {
                 var c = collider as BoxCollider;
-                var center = c.center + transform.position;
+                var center = c.transform.TransformPoint(c.center);
                 var size = c.size;
                 // The collider size is multiplied by the local scale to get the drawn size.
                 size.Scale(c.transform.localScale);

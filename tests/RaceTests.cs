@@ -107,6 +107,12 @@ public class RaceTests : GameTest
         Assert.NotNull(Host.Find<MenuPanel>("CarPanel"));
 
         Do("click PlayButton");
+        int hidden = 0;
+        Host.Find<LevelSelectUI>("LevelSelectPanel").onHideComplete += panel => hidden++;
+        Do("click LevelBackButton");
+        Assert.Equal(1, hidden); // once, however often the panel was shown
+
+        Do("click PlayButton");
         Assert.NotNull(Host.Find<LevelSelectUI>("LevelSelectPanel"));
         Do("key Escape");
         Assert.Null(Host.Find<LevelSelectUI>("LevelSelectPanel"));
@@ -137,8 +143,11 @@ public class RaceTests : GameTest
     [Fact]
     public void J5_RaceStartsAfterLoadAndCountdown()
     {
+        int started = -1;
+        GameRoot.Loader.onLevelLoadingStarted += level => started = level;
         Do("click PlayButton", "click Level1");
         Assert.NotNull(Host.Find<MenuPanel>("LoaderOverlay"));
+        Assert.Equal(Scenes.FirstMap, started);
 
         Do("wait 2");
         LoaderChunk chunk = GameRoot.Loader.loadedChunks.Single();
@@ -392,6 +401,11 @@ public class RaceTests : GameTest
         Assert.Contains("[PlayButton]", screen);
         Assert.DoesNotContain("EndTitle", screen);
         Assert.Equal(1f, Time.timeScale);
+
+        Do("click PlayButton", "click Level1", "wait 2.5", "key F2", "wait 1", "click MenuButton", "wait 5"); // ended during the countdown
+        Assert.Equal(GameManager.EndGameType.Killed, GameRoot.Game.gameEndType);
+        Assert.Same(GameRoot.States.Menu, GameRoot.States.activeState);
+        Assert.Empty(Engine.Errors); // the countdown stopped with the race
     }
 
     // J8 rules: no busted before 10 s of race time, nor while the car moves fast; busted once it stands

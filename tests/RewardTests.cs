@@ -87,7 +87,9 @@ public class RewardTests : GameTest
         Assert.Equal(0f, Time.timeScale);
         Do("click PauseSettingsButton");
         Assert.Contains("[SettingsBackButton]", Screen());
-        Do("click SettingsBackButton", "click ResetButton", "wait 2");
+        Do("key Escape"); // heard while the time scale is 0
+        Assert.DoesNotContain("[SettingsBackButton]", Screen());
+        Do("click PauseSettingsButton", "click SettingsBackButton", "click ResetButton", "wait 2");
         string screen = Screen();
         Assert.Contains("[PlayButton]", screen);
         Assert.DoesNotContain("[PauseButton]", screen);
@@ -226,6 +228,8 @@ public class RewardTests : GameTest
         Assert.StartsWith("Your free gift is ready.", reminder.text);
         Assert.InRange((reminder.fireDate - DateTime.Now).TotalSeconds, left - 3, left + 1);
 
+        // a device's clock runs on with the session, this test's does not: the install time moves back by the session's seconds
+        PlayerPrefs.SetString("Time.InstallTime", (long.Parse(PlayerPrefs.GetString("Time.InstallTime")) - (long)Time.realtimeSinceStartup).ToString());
         Do("resume");
         CancelNotifications();
         Do("quit");
@@ -251,6 +255,7 @@ public class RewardTests : GameTest
             .First(l => l.StartsWith(mission.missionData.scoringObjectType + ":")).Split(':')[1];
         Assert.Contains("MissionLabel: " + label + " / 0/" + mission.total, Screen());
 
+        Random.InitState(1); // the race's mobs, one of the mission's type among them, from the same draws each run
         Do("click ReplayButton", "wait 6");
         ScoringObject lamp = Scoring("lamps"), hit = Scoring(mission.missionData.scoringObjectType);
         lamp.ActivateScoringObject(GameRoot.Player.gameObject, lamp.transform.position);

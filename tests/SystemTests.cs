@@ -48,7 +48,11 @@ public class SystemTests : GameTest
     [Fact]
     public void J19_SettingsChangeVolumesQualityLanguageAndRestore()
     {
-        Do("click SettingsButton", "slide MusicVolume 0.3", "slide SfxVolume 0.5", "click High", "click Deutsch");
+        Do("click SettingsButton");
+        int quality = (int)GameRoot.Quality.qualityLevel, turnedOff = -1;
+        Host.Find<SettingsUI>("SettingsUI").qualityToggles.onToggleUnchecked += (toggle, idx) => turnedOff = idx;
+        Do("slide MusicVolume 0.3", "slide SfxVolume 0.5", "click High", "click Deutsch");
+        Assert.Equal(quality, turnedOff);
         Assert.Equal(0.3f, GameRoot.Sound.musicVolume);
         Assert.Equal(0.5f, GameRoot.Sound.sfxVolume);
         Assert.Equal(QualityManager.QualityLevel.High, GameRoot.Quality.qualityLevel);
@@ -127,6 +131,10 @@ public class SystemTests : GameTest
         scores.ReportBoardScore("distance", 50);
         scores.ReportBoardScore("distance", 20);
         Assert.Equal(50, PlayerPrefs.GetInt("ScoreManager.distance_score"));
+        Do("quit");
+        Start();
+        GameRoot.Scores.ReportBoardScore("distance", 20);
+        Assert.Equal(50, PlayerPrefs.GetInt("ScoreManager.distance_score")); // the saved best, loaded
         Do("click LeaderboardsButton", "click AchievementsButton");
 
         StartRace();
@@ -222,6 +230,9 @@ public class SystemTests : GameTest
     public void J27_WeatherDimsAndClearsAndWinSlowsTime()
     {
         StartRace();
+        Object.Destroy(Object.Instantiate(Gameplay.endGameEffectPrefab).gameObject); // never activated: nothing to clean up
+        Do("wait 0.1");
+        Assert.Empty(Engine.Errors);
         float ambient = RenderSettings.ambientIntensity;
         Gameplay.bustedDistanceSq = 0f; // no bust ends the race first
         EffectGenerator effects = Object.FindObjectOfType<EffectGenerator>();
@@ -292,17 +303,38 @@ public class SystemTests : GameTest
         Do("wait 0.2");
         Assert.Equal(29, gun.ammo);
         Assert.Contains("Gunfire", Engine.SoundLog);
+        Rigidbody helicopter = gun.GetComponent<Rigidbody>();
+        helicopter.velocity = Vector3.zero;
+        Time.timeScale = 0.5f;
+        Do("wait 1");
+        Time.timeScale = 1f;
+        Assert.InRange(helicopter.velocity.magnitude, 0.45f, 0.55f); // 1 m/s² over 0.5 s of game time, at any frame rate
+
+        GameObject walker = Active("Pedestrian(Clone)").First(go => go.transform.position != at[go]);
+        walker.GetComponent<PedestrianAI>().enabled = false;
+        Vector3 stopped = walker.transform.position;
+        Do("wait 0.5");
+        Assert.Equal(stopped, walker.transform.position); // its AI stops with the component
+        walker.GetComponent<PedestrianAI>().enabled = true;
 
         GameObject person = Active("Pedestrian(Clone)")[0];
         person.GetComponent<DestroyableObject>().ApplyDamage(10f, Car.gameObject);
         Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1f), person.GetComponent<Renderer>().sharedMaterial.color);
 
         int money = Gameplay.money;
-        Active("Cop(Clone)")[0].GetComponent<DestroyableObject>().ApplyDamage(10f, Car.gameObject);
+        DestroyableObject cop = Active("Cop(Clone)")[0].GetComponent<DestroyableObject>();
+        cop.ApplyDamage(10f, Car.gameObject);
         Assert.Equal(money + 1, Gameplay.money);
         Assert.Single(Active("BonusCoinEffect(Clone)"));
         Do("wait 1.1");
         Assert.Empty(Active("BonusCoinEffect(Clone)"));
+        for (int i = 0; i < 10 && !cop.gameObject.activeSelf; i++) Do("wait 1");
+        Assert.Equal(5f, cop.hp); // back from the pool whole
+
+        foreach (Pathfinding.GraphNode node in AstarPath.active.graphs[0].nodes) node.Walkable = false;
+        Object.FindObjectOfType<NavTrafficSpawner>().DespawnAll();
+        Do("wait 2");
+        Assert.Empty(Active("TrafficCar(Clone)")); // no walkable road to ride from
     }
 
     // J27 (explosions, damage, vehicle damage effects, destructibles, respawn trigger)
@@ -310,11 +342,27 @@ public class SystemTests : GameTest
     public void J27_FenceBreaksExplosionDamagesAndRespawn()
     {
         StartRace();
+        Rigidbody plank = Named("Plank1").GetComponent<Rigidbody>();
+        Assert.True(plank.isKinematic); // fixed until the fence breaks
         Car.position = new Vector3(8f, 0.8f, 44f);
         Engine.SoundLog.Clear();
         Do("hold UpArrow", "wait 1.5", "release UpArrow");
         Assert.Contains("Wood", Engine.SoundLog);
-        Assert.True(Named("Plank1").GetComponent<Rigidbody>().useGravity);
+        Assert.True(plank.useGravity);
+        GameObject fence = Named("Fence");
+        fence.SetActive(false);
+        fence.SetActive(true); // put up again, and broken again
+        Assert.True(plank.isKinematic);
+        fence.GetComponent<DestructibleGroup>().ActivateParent(Car.gameObject);
+        Assert.True(plank.useGravity);
+
+        GameObject barrel = Named("Barrel");
+        barrel.SetActive(false);
+        barrel.SetActive(true); // restored, its touch still scores
+        Car.position = new Vector3(-8f, 0.8f, 45f);
+        Car.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Do("wait 0.1");
+        Assert.True(barrel.GetComponent<ScoringObject>().activated);
 
         Car.position = new Vector3(-8f, 0.8f, 42f);
         Car.GetComponent<Rigidbody>().velocity = Vector3.zero;
@@ -417,6 +465,7 @@ public class SystemTests : GameTest
             PlayerPrefsExt.onPrefChanged -= record;
         }
         Assert.Equal(new[] { "RateUs=True", "RateReward=7", "PlayerProgression=1234567890123", "ShareReward=#FF0000", "LevelProgression=F1\u0003Escape" }, changes);
+        PlayerPrefsExt.Set("Test.color", Color.green);
         PlayerPrefsExt.Set<float>("Test.float", 0.25f);
         PlayerPrefsExt.SetArray("Test.ints", new[] { 1, 2, 3 });
 
@@ -425,6 +474,9 @@ public class SystemTests : GameTest
         Assert.Equal(7, PlayerPrefsExt.GetInt(PlayerPrefsExt.PrefKeys.RateReward));
         Assert.Equal(1234567890123L, PlayerPrefsExt.GetLong(PlayerPrefsExt.PrefKeys.PlayerProgression, 0L));
         Assert.Equal(Color.red, PlayerPrefsExt.Get(PlayerPrefsExt.PrefKeys.ShareReward, Color.black));
+        Assert.Equal(Color.green, PlayerPrefsExt.Get("Test.color", Color.black));
+        PlayerPrefsExt.Set(PlayerPrefsExt.PrefKeys.ShareReward, Color.blue);
+        Assert.Equal(Color.blue, PlayerPrefsExt.Get(PlayerPrefsExt.PrefKeys.ShareReward, Color.black));
         Assert.Equal(new[] { KeyCode.F1, KeyCode.Escape }, PlayerPrefsExt.GetEnumArray<KeyCode>(PlayerPrefsExt.PrefKeys.LevelProgression));
         Assert.Equal(0.25f, PlayerPrefsExt.Get<float>("Test.float", 0f));
         Assert.Equal(new[] { 1, 2, 3 }, PlayerPrefsExt.GetArray<int>("Test.ints"));
@@ -509,6 +561,7 @@ public class SystemTests : GameTest
         Assert.Equal("Checkpoint 2/3", local.GetString("{Menu.Checkpoint}", 2, 3));
         Assert.Equal("Level {0} {Menu.Nope}", local.GetString("{Menu.Level} {0} {Menu.Nope}"));
         Assert.Equal("Menu.Nope", local.GetText("Menu.Nope"));
+        Assert.Equal("hmin", local.GetString("{Menu.Hour}{Menu.Min}"));
         Assert.Equal("1 h 2 min", local.GetString(UIManager.FormatTime(3725f, UIManager.TimeFormat.HourMinText)));
         Assert.Equal("2 min", local.GetString(UIManager.FormatTime(90f, UIManager.TimeFormat.HourMinText)));
         Assert.Equal("01 : 05 : 50", UIManager.FormatTime(65.5f));

@@ -289,18 +289,11 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = method ?? MethodName(routine) };
+            Coroutine c = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = method };
             c.m_Stack.Push(routine);
             coroutines.Add(c);
             Step(c);
             return c;
-        }
-
-        static string MethodName(IEnumerator routine)
-        {
-            string n = routine.GetType().Name;
-            int a = n.IndexOf('<'), b = n.IndexOf('>');
-            return a >= 0 && b > a ? n.Substring(a + 1, b - a - 1) : n;
         }
 
         internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
@@ -374,7 +367,8 @@ namespace UnityEngine
             GameObject go = obj as GameObject;
             if (go == null)
             {
-                Component c = (Component)obj;
+                Component c = obj as Component;
+                if (c == null) { obj.m_Destroyed = true; return; } // an asset such as a material
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb != null)
                 {

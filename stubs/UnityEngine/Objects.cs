@@ -198,7 +198,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_Root == routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        /// <summary>Stops the coroutines of this behaviour started by that method, by name or by enumerator.</summary>
+        /// <summary>Stops the coroutines of this behaviour started by that method name; not those started by enumerator.</summary>
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_Method == methodName); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
     }

@@ -73,7 +73,7 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh mesh;
+        public Mesh sharedMesh;
     }
 
     public class Renderer : Component

@@ -28,12 +28,12 @@ public class ToggleGroupExt : MonoBehaviour
     void ToggleCheckedListener(bool isOn)
     {
         // a toggle turned off is the one last turned on, as the group turns the new one on first
-        int changedIdx = !isOn ? checkedIdx : Array.FindIndex(toggles, delegate (Toggle match)
+        if (isOn) checkedIdx = Array.FindIndex(toggles, delegate (Toggle match)
             { 
                 return match.isOn;
             }
         );
-        if (isOn) checkedIdx = changedIdx;
+        int changedIdx = checkedIdx;
         
         if (changedIdx > -1)
         {

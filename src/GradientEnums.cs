@@ -1,0 +1,12 @@
+public enum GradientDir
+{
+    Vertical,
+    Horizontal,
+    DiagonalLeftToRight,
+    DiagonalRightToLeft
+}
+public enum GradientMode
+{
+    Global,
+    Local
+}

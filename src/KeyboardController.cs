@@ -17,23 +17,23 @@ public class KeyboardController : MonoBehaviour
         }
         else
         {
-            bool flag = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
-            float axis = Input.GetAxis(this.horizontalAxis);
-            float axis2 = Input.GetAxis(this.verticalAxis);
+            bool running = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+            float horizontal = Input.GetAxis(this.horizontalAxis);
+            float vertical = Input.GetAxis(this.verticalAxis);
             // Shift scales the raw axis, so with runSpeed 1.5 an input of 0.8 becomes 1.2. Values
             // above 1 are possible.
-            VirtualInput.SetAxis(VirtualInput.Axis.Horizontal, ((!flag) ? this.walkSpeed : this.runSpeed) * axis);
-            VirtualInput.SetAxis(VirtualInput.Axis.Vertical, ((!flag) ? this.walkSpeed : this.runSpeed) * axis2);
+            VirtualInput.SetAxis(VirtualInput.Axis.Horizontal, ((!running) ? this.walkSpeed : this.runSpeed) * horizontal);
+            VirtualInput.SetAxis(VirtualInput.Axis.Vertical, ((!running) ? this.walkSpeed : this.runSpeed) * vertical);
             if (this.mouseLook)
             {
                 if (this.absoluteMouseLook)
                 {
                     // The mouse position maps to -1..1 from the screen centre. For example, width
                     // 1920 and x 1440 give (1440 - 960) / 1920 * 2 = 0.5.
-                    float num = (Input.mousePosition.x - (float)(Screen.width / 2)) / (float)Screen.width * 2f;
-                    float num2 = (Input.mousePosition.y - (float)(Screen.height / 2)) / (float)Screen.height * 2f;
-                    VirtualInput.SetAxis(VirtualInput.Axis.LookHorizontal, num);
-                    VirtualInput.SetAxis(VirtualInput.Axis.LookVertical, num2);
+                    float lookX = (Input.mousePosition.x - Screen.width / 2) / Screen.width * 2f;
+                    float lookY = (Input.mousePosition.y - Screen.height / 2) / Screen.height * 2f;
+                    VirtualInput.SetAxis(VirtualInput.Axis.LookHorizontal, lookX);
+                    VirtualInput.SetAxis(VirtualInput.Axis.LookVertical, lookY);
                 }
                 else
                 {

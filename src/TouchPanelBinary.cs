@@ -32,27 +32,27 @@ public class TouchPanelBinary : Graphic, IPointerUpHandler, IPointerDownHandler,
 
     private void FixedUpdate()
     {
-        bool flag = false;
+        bool accelerate = false;
         if (this.isTouching)
         {
-            Vector2 vector = this.touchPoint;
+            Vector2 point = this.touchPoint;
             if (Input.touchCount == 1)
             {
-                vector = Input.touches[0].position;
-                flag = false;
+                point = Input.touches[0].position;
+                accelerate = false;
             }
             else if (Input.touchCount > 1)
             {
-                vector = Input.touches[0].position;
+                point = Input.touches[0].position;
                 for (int i = 1; i < Input.touchCount; i++)
                 {
                     Vector2 position = Input.touches[i].position;
                     // Acceleration needs touches on opposite halves of the screen. A touch exactly
                     // on the centre line counts for neither half, and the integer division makes
                     // the centre 540 on a 1081-pixel screen.
-                    if ((vector.x > (float)(Screen.width / 2) && position.x < (float)(Screen.width / 2)) || (vector.x < (float)(Screen.width / 2) && position.x > (float)(Screen.width / 2)))
+                    if ((point.x > Screen.width / 2 && position.x < Screen.width / 2) || (point.x < Screen.width / 2 && position.x > Screen.width / 2))
                     {
-                        flag = true;
+                        accelerate = true;
                         break;
                     }
                 }
@@ -62,36 +62,36 @@ public class TouchPanelBinary : Graphic, IPointerUpHandler, IPointerDownHandler,
                 // This mouse path runs only when there are no touches, as on desktop or in the
                 // editor. GetMouseButtonDown is true only in the frame the right button goes down,
                 // so throttle lasts just the fixed steps inside that frame.
-                vector = Input.mousePosition;
+                point = Input.mousePosition;
                 if (Input.GetMouseButtonDown(1))
                 {
-                    flag = true;
+                    accelerate = true;
                 }
             }
-            this.touchPoint = vector;
+            this.touchPoint = point;
         }
-        float num = 0f;
+        float throttle = 0f;
         // This reads back the shared value so the lerp continues from the last step. Anything else
         // writing the same axis gets blended in here.
-        float num2 = VirtualInput.GetAxis(this.horizontalAxis);
-        if (!flag)
+        float steer = VirtualInput.GetAxis(this.horizontalAxis);
+        if (!accelerate)
         {
-            num = 0f;
+            throttle = 0f;
             // Mathf.Lerp clamps t to 0..1. At the default steerDamp 100 with a 0.02 s fixed step,
             // t = 2, so steering snaps to its target every step; only steerDamp below 50 gives
             // visible easing. The target is 0 when touchPoint.x is exactly 0, +1 on the right half
             // and -1 on the left.
-            num2 = Mathf.Lerp(num2, (float)((this.touchPoint.x == 0f) ? 0 : ((!(this.touchPoint.x / (float)Screen.width > 0.5f)) ? -1 : 1)), Time.deltaTime * this.steerDamp);
+            steer = Mathf.Lerp(steer, (this.touchPoint.x == 0f) ? 0 : ((!(this.touchPoint.x / Screen.width > 0.5f)) ? -1 : 1), Time.deltaTime * this.steerDamp);
         }
         else
         {
             // With both halves pressed, steering eases back to centre while full throttle is
             // applied.
-            num2 = Mathf.Lerp(num2, 0f, Time.deltaTime * this.steerDamp);
-            num = 1f;
+            steer = Mathf.Lerp(steer, 0f, Time.deltaTime * this.steerDamp);
+            throttle = 1f;
         }
-        VirtualInput.SetAxis(this.horizontalAxis, num2);
-        VirtualInput.SetAxis(this.verticalAxis, num);
+        VirtualInput.SetAxis(this.horizontalAxis, steer);
+        VirtualInput.SetAxis(this.verticalAxis, throttle);
     }
 
     public void OnPointerUp(PointerEventData eventData)
@@ -119,8 +119,7 @@ public class TouchPanelBinary : Graphic, IPointerUpHandler, IPointerDownHandler,
         this.isTouching = false;
         VirtualInput.SetAxis(this.horizontalAxis, 0f);
         VirtualInput.SetAxis(this.verticalAxis, 0f);
-        // Vector3.zero converts implicitly to Vector2.zero.
-        this.touchPoint = Vector3.zero;
+        this.touchPoint = Vector2.zero;
     }
 
     private Vector2 touchPoint;

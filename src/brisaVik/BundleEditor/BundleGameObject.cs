@@ -13,18 +13,18 @@ namespace brisaVik.BundleEditor
 
         private void UpdateState()
         {
-            bool flag = false;
+            bool matched = false;
             foreach (BundleSelector bundleSelector in this.versions)
             {
                 if (bundleSelector.MatchActiveBundle())
                 {
-                    flag = true;
+                    matched = true;
                     break;
                 }
             }
             // When any selector matches, the object's active state becomes enableMatch, otherwise
             // its opposite. An empty versions array never matches.
-            base.gameObject.SetActive((!flag) ? (!this.enableMatch) : this.enableMatch);
+            base.gameObject.SetActive((!matched) ? (!this.enableMatch) : this.enableMatch);
         }
 
         public BundleSelector[] versions = new BundleSelector[1];

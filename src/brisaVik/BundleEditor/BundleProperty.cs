@@ -11,8 +11,8 @@ namespace brisaVik.BundleEditor
             {
                 // Entry 0 is the fallback and its selector is ignored. The array needs at least
                 // one entry.
-                int num = this.strings.Length;
-                if (num == 1)
+                int count = this.strings.Length;
+                if (count == 1)
                 {
                     return this.strings[0].value;
                 }
@@ -24,7 +24,7 @@ namespace brisaVik.BundleEditor
                 }
                 // The first matching entry from index 1 on wins, so order entries from specific to
                 // general.
-                for (int i = 1; i < num; i++)
+                for (int i = 1; i < count; i++)
                 {
                     BundleProperty.BundleString bundleString = this.strings[i];
                     if (bundleString.selector.MatchBundle(runtimePlatform, BundleInfo.SelectedVersionId))

@@ -11,13 +11,13 @@ namespace brisaVik.BundleEditor
 
         private void UpdateState()
         {
-            bool flag =
+            bool matched =
                 this.platforms == Platforms.Any || // Any platform
                 (this.platforms & BundleEditorTools.GetRuntimePlatform()) != 0; // Match current running platform
 
             // The object's active state becomes enableMatch when the flags include the running
             // platform or are Any, otherwise its opposite.
-            this.gameObject.SetActive(flag ? this.enableMatch : !this.enableMatch);
+            this.gameObject.SetActive(matched ? this.enableMatch : !this.enableMatch);
         }
 
         public string version;

@@ -46,12 +46,12 @@ public class ChunkConnector : MonoBehaviour
         yield return new WaitForFixedUpdate();
         // Subscribe before LoadLevel so the event cannot be missed. The handler removes itself so
         // it runs once per load.
-        GameRoot.Loader.onChunckLoaded += GameRoot_Loader_onLevelLoadingDone;
+        GameRoot.Loader.onChunckLoaded += GameRoot_Loader_onChunckLoaded;
         GameRoot.Loader.LoadLevel(chunkId, true, true, false);
     }
 
-    private void GameRoot_Loader_onLevelLoadingDone(LoaderChunk chunk) {
-        GameRoot.Loader.onChunckLoaded -= GameRoot_Loader_onLevelLoadingDone;
+    private void GameRoot_Loader_onChunckLoaded(LoaderChunk chunk) {
+        GameRoot.Loader.onChunckLoaded -= GameRoot_Loader_onChunckLoaded;
         Array.ForEach(positiveSideBlocks, delegate(GameObject block) { block.SetActive(false); });
         Array.ForEach(negativeSideBlocks, delegate(GameObject block) { block.SetActive(false); });
     }

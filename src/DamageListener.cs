@@ -99,11 +99,11 @@ public class DamageListener : MonoBehaviour {
 	
 	void ProcessCollision(Collider fromCollider, Vector3 contactPoint, float magnitude = 1){
 		if(ProcessTagFilter(fromCollider.gameObject.tag)){
-			ApplyDamage(magnitude * 0.1f, fromCollider.gameObject, DestroyableObject.DamageType.Default);
+			ApplyDamage(magnitude * Config.GameplayCollisionDamageFactor, fromCollider.gameObject, DestroyableObject.DamageType.Default);
 			if(GameRoot.instance != null)
 				GameRoot.Sound.GenerateSoundForCollider(fromCollider, contactPoint, true);
-		}else if(magnitude * 0 > 0.1f){
-			ApplyDamage(magnitude * 0, fromCollider.gameObject, DestroyableObject.DamageType.Default);
+		}else if(magnitude * Config.NaturalCollisionDamageFactor > 0.1f){
+			ApplyDamage(magnitude * Config.NaturalCollisionDamageFactor, fromCollider.gameObject, DestroyableObject.DamageType.Default);
 			if(GameRoot.instance != null)
 				GameRoot.Sound.GenerateSoundForCollider(fromCollider, contactPoint, false);
 		}

@@ -41,7 +41,7 @@ public class EffectGenerator : MonoBehaviour {
 	}
 
 	public void GenerateNow() {
-		spawnedEffect = (CameraEffectBase) Instantiate(effectPrefabs[Random.Range(0, effectPrefabs.Length)]);
+		spawnedEffect = Instantiate(effectPrefabs[Random.Range(0, effectPrefabs.Length)]);
 		spawnedEffect.Activate ();
 	}
 }

@@ -125,7 +125,7 @@ public class EndUI: MenuPanel {
 
         // A reset shows no reward or prompt.
         if(GameRoot.Game.gameEndType == GameManager.EndGameType.Reset) {
-            return;;
+            return;
         }
 
         var giftLeft = giftExt.giftTimeLeft;
@@ -134,7 +134,7 @@ public class EndUI: MenuPanel {
             giftButton.SetActive(true);
         } else {
             // 100 coins is enough for the prize machine.
-            if (GameRoot.Game.Gameplay.money >= 100) {
+            if (GameRoot.Game.Gameplay.money >= Config.PrizeMachineCost) {
                 prizeButton.SetActive(true);
             } else {
                 // A random pick from 0 to 4. Later overrides win: a ready video beats the rate
@@ -142,7 +142,7 @@ public class EndUI: MenuPanel {
                 int buttonType = Random.Range(0, 5);
                 if(forcePrizeLeft) buttonType = 3;
                 // Offered only when the game is not yet rated and play time is over 10*60 = 600.
-                if(!PlayerPrefsExt.GetBool(PlayerPrefsExt.PrefKeys.RateUs, false) && GameRoot.Game.Time.playTime > 10*60) buttonType = 4;
+                if(!PlayerPrefsExt.GetBool(PlayerPrefsExt.PrefKeys.RateUs, false) && GameRoot.Game.Time.playTime > Config.RateMinPlayTime) buttonType = 4;
                 // lastVideoAd is set when the button is shown, so offers are at least
                 // videoAdFrequency apart (120 by default).
                 if(Time.time - lastVideoAd >= videoAdFrequency && GameRoot.Ads.isVideoAdReady) buttonType = 2;
@@ -164,7 +164,7 @@ public class EndUI: MenuPanel {
                     case 3:
                         disabledSpinButton.SetActive(true);
                         // Shows how many coins are missing; for example, 70 coins shows 30.
-                        needSpinLabel.text = (100 - GameRoot.Game.Gameplay.money).ToString("N0");
+                        needSpinLabel.text = (Config.PrizeMachineCost - GameRoot.Game.Gameplay.money).ToString("N0");
                         break;
                     case 4: {
                         // rateus
@@ -193,7 +193,7 @@ public class EndUI: MenuPanel {
         // Makes the next refresh show the spin button unless a video or rate prompt overrides it.
         forcePrizeLeft = true;
         // The handler unsubscribes itself, so each overlay triggers one refresh.
-        GameRoot.UI.giftPanel.onShowComplete += HandleGittShowComplete;
+        GameRoot.UI.giftPanel.onShowComplete += HandleGiftShowComplete;
         GameRoot.UI.ShowGiftOverlay(amount);
     }
 
@@ -202,9 +202,9 @@ public class EndUI: MenuPanel {
     }
     bool forcePrizeLeft = false;
 
-    void HandleGittShowComplete (MenuPanel panel)
+    void HandleGiftShowComplete (MenuPanel panel)
     {
-        GameRoot.UI.giftPanel.onShowComplete -= HandleGittShowComplete;
+        GameRoot.UI.giftPanel.onShowComplete -= HandleGiftShowComplete;
         UpdateState();
     }
 
@@ -228,7 +228,7 @@ public class EndUI: MenuPanel {
         int amount = GameRoot.Ads.currentVideoBonus;
         // The reward is credited before the overlay shows its amount.
         GameRoot.Game.Gameplay.AddVideoReward();
-        GameRoot.UI.giftPanel.onShowComplete += HandleGittShowComplete;
+        GameRoot.UI.giftPanel.onShowComplete += HandleGiftShowComplete;
         GameRoot.UI.ShowGiftOverlay(amount);
     }
 

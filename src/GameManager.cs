@@ -100,8 +100,7 @@ public class GameManager : MonoBehaviour
 
 	public T GetExtension<T>() where T : GameplayExtension
 	{
-		T found = (T)Array.Find(extensions, match => match.GetType() == typeof(T));
-		return found;
+		return (T)Array.Find(extensions, match => match.GetType() == typeof(T));
 	}
 
 	public void LockControls(bool flag = true)

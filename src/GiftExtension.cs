@@ -126,7 +126,7 @@ public class GiftExtension : GameplayExtension {
     /// </summary>
     public int GenerateGift() {
         if (freeGift) {
-            lastGeneratedGift = 100;
+            lastGeneratedGift = Config.FreeGift;
         }
         else {
             lastGeneratedGift = UnityEngine.Random.Range(minPerioficGiftAmount, maxPeriodicGiftAmount);

@@ -65,7 +65,7 @@ public class HudUI: MenuPanel {
 
             coinsText.text = gameplay.moneyFormatted;
             // Counts down from 60; a gameplayTime of 42.5 shows 17.5.
-            timerText.text = UIManager.FormatTime(60 - gameplay.gameplayTime, UIManager.TimeFormat.SecMs);
+            timerText.text = UIManager.FormatTime(Config.MaxGameplayTime - gameplay.gameplayTime, UIManager.TimeFormat.SecMs);
 
             if(missionManager.activeMission != null) {
                 checkpointLabel.text = GameRoot.Local.GetString("{Menu.Checkpoint}", missionManager.activeMission.currentCheckpoint, missionManager.activeMission.markers.Length);

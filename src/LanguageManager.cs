@@ -64,8 +64,7 @@ public class LanguageManager : MonoBehaviour
 	
 	public string GetString(string formatText)
 	{
-		string formattedString = Wildcard.Replace(formatText, WildcardProcessor);
-		return formattedString;
+		return Wildcard.Replace(formatText, WildcardProcessor);
 	}
 	
 	public string GetString(string formatText, params object[] values)

@@ -88,14 +88,14 @@ public class MenuState : StateBase
 
 		if (hSnap != null)
 		{
-			int selectedLevelCarScreen = Mathf.FloorToInt(GameRoot.Game.Gameplay.GetLevelIndex(selectedLevelId) / 12f);
+			int selectedLevelScreen = Mathf.FloorToInt(GameRoot.Game.Gameplay.GetLevelIndex(selectedLevelId) / 12f);
 			int hSnapCurrentScreen = hSnap.CurrentScreen();
 
-			if (selectedLevelCarScreen > hSnapCurrentScreen)
+			if (selectedLevelScreen > hSnapCurrentScreen)
 			{
 				hSnap.NextScreen();
 			}
-			else if (selectedLevelCarScreen < hSnapCurrentScreen)
+			else if (selectedLevelScreen < hSnapCurrentScreen)
 			{
 				hSnap.PreviousScreen();
 			}

@@ -75,7 +75,6 @@ public class MissionsExtension : GameplayExtension {
 	}
 	
 	Mission GenerateMission () {
-		int curMoney = GameRoot.Game.Gameplay.money;
 		float generateChance = Random.Range(50f, 75f);
 		
 		if (generateChance < 0f) {
@@ -85,7 +84,7 @@ public class MissionsExtension : GameplayExtension {
 		}
 		
 		MissionData missionData = missions[Random.Range(0, missions.Length)];
-		float totalItem = (float) generateChance / (float) missionData.itemRate;
+		float totalItem = generateChance / missionData.itemRate;
 		return new Mission(missionData, Mathf.CeilToInt(totalItem));
 	}
 	

@@ -29,9 +29,7 @@ public class ParkourMission : IngameMission {
 	}
 
 	public override bool TriggerMarker(IngameMissionMarker marker, GameObject source, bool isPlayer) {
-		bool success = base.TriggerMarker(marker, source, isPlayer);
-
-		return success;
+		return base.TriggerMarker(marker, source, isPlayer);
 	}
 
 	public override void EndMission(bool success) {

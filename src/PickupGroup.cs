@@ -5,7 +5,7 @@ public class PickupGroup : MonoBehaviour
 {
 
     private PickupBase[] pickups;
-    private int totalPickups;
+    private int collectedPickups;
 
     public int groupReward = 100;
     private string groupString = string.Empty;
@@ -22,14 +22,14 @@ public class PickupGroup : MonoBehaviour
         Array.ForEach(pickups, delegate(PickupBase pickup) { pickup.onPickup += Pickup_onPickup; });
         // The count restarts on every enable. Subscriptions are removed in OnDisable, so handlers
         // never stack.
-        totalPickups = 0;
+        collectedPickups = 0;
         groupString = GameRoot.Local.GetText("Menu.CoinGroup");
     }
 
     private void Pickup_onPickup(PickupBase pickup) {
-        totalPickups++;
+        collectedPickups++;
         // The bonus is paid once every collected child pickup has reported.
-        if (totalPickups >= pickups.Length) {
+        if (collectedPickups >= pickups.Length) {
             GameRoot.Game.Gameplay.AddMoney(groupReward, true);
         }
     }

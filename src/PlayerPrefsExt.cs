@@ -106,8 +106,7 @@ public class PlayerPrefsExt
         {
 			try
             {
-                Boolean result = Boolean.Parse(value);
-                return result;
+                return Boolean.Parse(value);
             }
             catch
             {

@@ -40,7 +40,7 @@ public class Preloader : MonoBehaviour
 	//-----------------------------------
 	IEnumerator LoadLevelAsync()
 	{
-		AsyncOperation async = Application.LoadLevelAsync(1);
+		AsyncOperation async = Application.LoadLevelAsync(Config.RootLevelIndex);
 		
 		float startTime = Time.realtimeSinceStartup; 
 		

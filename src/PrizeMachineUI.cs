@@ -82,7 +82,7 @@ public class PrizeMachineUI : MenuPanel
     {
         if (!freeSpin)
         {
-            GameRoot.Game.Gameplay.AddMoney(-100, false, false);
+            GameRoot.Game.Gameplay.AddMoney(-Config.PrizeMachineCost, false, false);
         }
 
         // Determine spin information.

@@ -59,7 +59,7 @@ public class QualityManager : MonoBehaviour
 	void Awake()
 	{
 		// Current quality level settings from PlayerPrefs
-		qualityLevel = (QualityLevel)PlayerPrefsExt.GetInt(PlayerPrefsExt.PrefKeys.Quality, 0);
+		qualityLevel = (QualityLevel)PlayerPrefsExt.GetInt(PlayerPrefsExt.PrefKeys.Quality, Config.DefaultQualityLevel);
 		// Save nativeResolution
 		nativeResolution = Screen.currentResolution;
 		// Init Quality level

@@ -86,8 +86,8 @@ public class RaceyTrackExtension : GameplayExtension
 		base.Initialize ();
 
 		money = SoomlaAssets.COINS.GetBalance ();
-		bool firstLaunch = PlayerPrefsExt.Get<bool>(PlayerPrefsExt.PrefKeys.PlayerInitialized, false);
-		if (!firstLaunch) {
+		bool playerInitialized = PlayerPrefsExt.Get<bool>(PlayerPrefsExt.PrefKeys.PlayerInitialized, false);
+		if (!playerInitialized) {
 			SoomlaAssets.COINS.ResetBalance(0);
 			SoomlaAssets.COINS.Save(true);
 			money = 0;
@@ -207,9 +207,9 @@ public class RaceyTrackExtension : GameplayExtension
 			}
 
 			if (endType == GameManager.EndGameType.Win) {
-				if(raceTime < 30f){
-					AddMoney(10, false, false);
-					if(onAddedTimeBonus!=null) onAddedTimeBonus.Invoke(10, money);
+				if(raceTime < Config.MaxTimeForBonus){
+					AddMoney(Config.TimeBonus, false, false);
+					if(onAddedTimeBonus!=null) onAddedTimeBonus.Invoke(Config.TimeBonus, money);
 				}
 				GameRoot.States.ChangeState(GameRoot.States.End);
 
@@ -219,7 +219,7 @@ public class RaceyTrackExtension : GameplayExtension
 					levels[idx+1].isLocked = false;
 				}
 
-				selectedLevel.bestTime = Mathf.Min(selectedLevel.lastTime, (selectedLevel.bestTime==0?60:selectedLevel.bestTime));
+				selectedLevel.bestTime = Mathf.Min(selectedLevel.lastTime, (selectedLevel.bestTime==0?Config.MaxGameplayTime:selectedLevel.bestTime));
 
 				selectedLevel.Save();
 			} else {
@@ -422,7 +422,7 @@ public class RaceyTrackExtension : GameplayExtension
 				Busted ();
 			}
 			
-			if (gameplayTime >= 60f) {
+			if (gameplayTime >= Config.MaxGameplayTime) {
 				MissionManager.instance.EndMission (false);
 				GameRoot.Game.EndGame (GameManager.EndGameType.Timeout);
 				//Timed Out
@@ -575,7 +575,7 @@ public class RaceyTrackExtension : GameplayExtension
 	void SpawnPlayer(){
 		PlayerData playerData = GameRoot.Players.selectedPlayer;
 		GameObject prefab = playerData.playerPrefab.gameObject;
-		GameObject playerObject = Instantiate (prefab) as GameObject;
+		GameObject playerObject = Instantiate (prefab);
 		Player player = playerObject.GetComponent<Player> ();
 		GameRoot.Players.SetPlayer (player);
 
@@ -784,8 +784,7 @@ public class RaceyTrackExtension : GameplayExtension
 
 
 	public void AddVideoReward(){
-		int reward = GameRoot.Ads.currentVideoBonus;
-		AddMoney (reward);
+		AddMoney (GameRoot.Ads.currentVideoBonus);
 	}
 
 	public override void PauseGame ()
@@ -867,7 +866,7 @@ public class RaceyTrackExtension : GameplayExtension
 
 	public int timeBonus{
 		get{
-			return ((Time.time - gameStartTime) < 30?10:0);
+			return ((Time.time - gameStartTime) < Config.MaxTimeForBonus?Config.TimeBonus:0);
 		}
 	}
 	public bool canSpawnMobs {

@@ -178,7 +178,7 @@ public class ScoringObject : MonoBehaviour {
 					t.position = position + effectOffset;
 					t.rotation = activateEffect.transform.rotation;
 				} else {
-					GameObject instance = (GameObject) Instantiate(activateEffect);
+					GameObject instance = Instantiate(activateEffect);
 					instance.transform.position = position + effectOffset;
 					instance.transform.rotation = activateEffect.transform.rotation;
 				}

@@ -182,20 +182,20 @@ public class SoundManager : MonoBehaviour
         if(GameRoot.Player == null) return;
 
 		// distance to the player
-		float distance = (GameRoot.Player.position - contactPoint).sqrMagnitude;
+		float distanceSq = (GameRoot.Player.position - contactPoint).sqrMagnitude;
 		
 		// Has sound been close enough to the player to be heard.
-		if (distance > 900.0f) return;
+		if (distanceSq > Config.MaxSoundDistanceSq) return;
 			
-		// Only play sound and fade in intensity if more than timeOut seconds since last sound
-		if (soundsThisFrame >= 1) return;
+		// At most Config.MaxSoundsPerFrame sounds a frame
+		if (soundsThisFrame >= Config.MaxSoundsPerFrame) return;
 			
 		if (clip == null) clip = this.GetDefaultCollisionSound();
 		if (clip == null) return;
 			
 		if (force || Time.time > this.lastSoundTime + minSoundTimeout)
 		{
-			AudioSource.PlayClipAtPoint(clip, contactPoint, ((900.0f - distance) / 900.0f) * sfxVolume);
+			AudioSource.PlayClipAtPoint(clip, contactPoint, ((Config.MaxSoundDistanceSq - distanceSq) / Config.MaxSoundDistanceSq) * sfxVolume);
 			lastSoundTime = Time.time;
         }
 

@@ -31,7 +31,7 @@ public class UIManager : MonoBehaviour
 	{
 		if (hintBox == null)
 		{
-			hintBox = Instantiate(hintBoxPrefab) as HintBox;
+			hintBox = Instantiate(hintBoxPrefab);
 			hintBox.GetComponent<RectTransform>().SetParent(GameRoot.States.activeState.stateUI.transform, false);
 		}
 

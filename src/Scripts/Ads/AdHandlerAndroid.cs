@@ -36,10 +36,9 @@ namespace Scripts.Ads
             Heyzap.HeyzapAds.Start("YOUR_HEYZAP_PUBLISHER_ID", 0);
 
             // Set listeners to register events.
-            Heyzap.HZInterstitialAd.AdDisplayListener listener1 = (string adState, string adTag) => {
+            Heyzap.HZInterstitialAd.AdDisplayListener interstitialListener = (string adState, string adTag) => {
 
-                // The SDK reports states as exact strings. Each is tested with its own if, so
-                // exactly one branch matches.
+                // The SDK reports states as exact strings, so at most one branch matches.
                 if (adState.Equals("show"))
                 {
                 }
@@ -75,9 +74,9 @@ namespace Scripts.Ads
             };
             
             // Set the listener for interstitials.
-            Heyzap.HZInterstitialAd.SetDisplayListener(listener1);
+            Heyzap.HZInterstitialAd.SetDisplayListener(interstitialListener);
             
-            Heyzap.HZIncentivizedAd.AdDisplayListener listener2 = (string adState, string adTag) => {
+            Heyzap.HZIncentivizedAd.AdDisplayListener incentivizedListener = (string adState, string adTag) => {
                 if( adState.Equals("show"))
                 {
                 }
@@ -129,9 +128,9 @@ namespace Scripts.Ads
             };
 
             // Set the listener for incentivized ads.
-            Heyzap.HZIncentivizedAd.SetDisplayListener(listener2);
+            Heyzap.HZIncentivizedAd.SetDisplayListener(incentivizedListener);
             
-            Heyzap.HZVideoAd.AdDisplayListener listener3 = (string adState, string adTag) => {
+            Heyzap.HZVideoAd.AdDisplayListener videoListener = (string adState, string adTag) => {
                 if( adState.Equals("show"))
                 {
                 }
@@ -166,7 +165,7 @@ namespace Scripts.Ads
             };
 
             // Set the listener for video ads.
-            Heyzap.HZVideoAd.SetDisplayListener(listener3);
+            Heyzap.HZVideoAd.SetDisplayListener(videoListener);
         }
 
         private void HandleAdLoaded(object sender, EventArgs args)

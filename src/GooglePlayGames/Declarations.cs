@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Com.Google.Android.Gms.Common.Api;
-using Com.Google.Android.Gms.Games.Stats;
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.Events;
 using GooglePlayGames.BasicApi.Multiplayer;
-using GooglePlayGames.BasicApi.Nearby;
 namespace Com.Google.Android.Gms.Common.Api
 {
     public interface Result

@@ -34,6 +34,7 @@ public class MissionCompleteEffect : CameraEffectBase {
 	}
 	
 	protected override void Cleanup() {
+		progress = -1.0f;
 		Time.timeScale = 1.0f;
 		cameraControl.timeControl = CameraControl.TimeControl.FrameIndependant;
 		cameraControl.SwitchMode(CameraControl.CameraModes.Overhead);

@@ -106,16 +106,20 @@ public class RewardTests : GameTest
         StartRace();
         Win();
         Do("click ReplayButton", "wait 6");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Matches("Timer: 5\\d′\\d\\d″", Screen());
         Assert.Contains("LevelLabel: Level 1", Screen());
         Assert.Equal(1, missionEndAds.GetValue(GameRoot.Ads));
         Win();
         Do("click NextLevelButton", "wait 6");
+        Assert.Equal(1f, Time.timeScale);
         Assert.Contains("LevelLabel: Level 2", Screen());
         Assert.Equal("2", Gameplay.selectedLevel.uid);
         Win();
         Do("click MenuButton", "wait 2");
         Assert.Contains("[PlayButton]", Screen());
         Assert.Equal(GameManager.GameplayStates.Menu, GameRoot.Game.gameState);
+        Assert.Equal(1f, Time.timeScale);
         Assert.Equal(3, missionEndAds.GetValue(GameRoot.Ads));
     }
 
